@@ -11,7 +11,6 @@ using RALTAVIO.Controller;
 using RALTAVIO.Object.AllChinaBankAccount;
 using System.Windows.Navigation;
 using RALTAVIO.Object;
-using RALTAVIO.Object.jsonItem;
 using RALTAVIO.View;
 namespace RALTAVIO
 {

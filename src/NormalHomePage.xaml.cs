@@ -12,7 +12,6 @@ using System.Windows.Navigation;
 using RALTAVIO.Object;
 using Microsoft.Phone.Shell;
 using RALTAVIO.Object.Login;
-using RALTAVIO.Loading;
 using RALTAVIO.View;
 using RALTAVIO.Object.Logout;
 namespace RALTAVIO

@@ -264,7 +264,7 @@ namespace RALTAVIO
                     {
                         // Throws if more than one row has serviceId "PB021"; if none does, the
                         // page stays loading and no factor is requested.
-                        Result dateid = modire.response[0].result.SingleOrDefault(t => t.serviceId == "PB021");
+                        RALTAVIO.Object.LimitModify.Result dateid = modire.response[0].result.SingleOrDefault(t => t.serviceId == "PB021");
                         if (dateid != null)
                         {
                             sMaxValue = dateid.maxAmount;

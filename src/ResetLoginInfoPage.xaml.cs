@@ -216,10 +216,10 @@ namespace RALTAVIO
             string newPass = EnCoder.UriEncoding(newpasswd);
             string newPass2 = EnCoder.UriEncoding(newpasswd2);
 
-            modijs.request[0]._x0070_arams.loginName = NewUserId.Text.Trim().ToString();//新用户名
-            modijs.request[0]._x0070_arams.oldPass = oldPass;//原密码
-            modijs.request[0]._x0070_arams.newPass = newPass;//新密码
-            modijs.request[0]._x0070_arams.newPass2 = newPass2;//确认密码
+            modijs.request[0].@params.loginName = NewUserId.Text.Trim().ToString();//新用户名
+            modijs.request[0].@params.oldPass = oldPass;//原密码
+            modijs.request[0].@params.newPass = newPass;//新密码
+            modijs.request[0].@params.newPass2 = newPass2;//确认密码
 
 
             // The result of this call is thrown away; the request below serializes again.

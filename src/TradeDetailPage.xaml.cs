@@ -13,7 +13,6 @@ using Microsoft.Phone.Shell;
 using System.Windows.Navigation;
 using RALTAVIO.View;
 using RALTAVIO.Object;
-using RALTAVIO.Object.market;
 namespace RALTAVIO
 {
     public partial class TradeDetailPage : PhoneApplicationPage

@@ -4,19 +4,6 @@ using System.Collections.Generic;
 namespace RALTAVIO.Object.AllChinaBankAccount
 {
     /// <summary>
-    /// 完整的返回报文实体
-    /// </summary>
-    public class RCreatConversation
-    {
-        /// <summary>
-        /// Starts empty. Readers take response[0], which exists only if the deserialized text held
-        /// at least one entry.
-        /// </summary>
-        public List<CResponse> response = new List<CResponse>();
-        public Header header = new Header();
-    }
-
-    /// <summary>
     /// The method and id defaults apply only when these fields are not set by deserialization.
     /// </summary>
     public class CResponse

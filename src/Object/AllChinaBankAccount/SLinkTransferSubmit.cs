@@ -1,123 +1,73 @@
 using System;
+using System.IO.IsolatedStorage;
 using System.Collections.Generic;
-using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Documents;
-using System.Windows.Ink;
-using System.Windows.Media.Animation;
-using System.Runtime.Serialization.Json;
+using RALTAVIO.Controller;
 
 namespace RALTAVIO.Object.AllChinaBankAccount
 {
-    /// <summary>
-    /// 防重复提交的请求报文
-    /// </summary>
     public class SLinkTransferSubmit
     {
-        /// <summary>
-        /// request always starts with one CRequest. ManagementData.Submit holds the shared
-        /// instance.
-        /// </summary>
+        public List<SLRequest> request = new List<SLRequest>();
+        public Header header = new Header();
         public SLinkTransferSubmit()
         {
-            CRequest cr = new CRequest();
-            request.Add(cr);
-        }
-        /// request
-        public List<CRequest> request = new List<CRequest>();
-        public Header header = new Header();
+            SLRequest requestdata = new SLRequest();         
+            request.Add(requestdata);
+        }        
     }
 
-    /// <summary>
-    /// method and id are fixed per instance: "PsnTransConfirmList" and "1".
-    /// </summary>
-    public class CRequest
-    {
-        /// PsnTransConfirmList
-        public string method = "PsnTransConfirmList";
-        /// id
-        public string id = "1";
-        /// conversationId
+    public class SLRequest
+    {       
         public string conversationId { get; set; }
+        public string method = "PsnTransLinkTransferSubmit";
+        public string id = "16";
         /// <summary>
-        /// Starts null, unlike the params of STransferDetail's Request. A CParams must be assigned
-        /// before any of its fields can be set.
+        /// Created eagerly so the pages that fill the transfer can set fields without a null check.
         /// </summary>
-        public CParams _x0070_arams;
+        public SLParams _x0070_arams = new SLParams();
     }
-    /// <summary>
-    /// Every field is a string, amounts and rates included. Decimal places and number formats are
-    /// decided by the code that fills them in.
-    /// </summary>
-    public class CParams
+    public class SLParams
     {
-        ///目标账户开户名称
-        public string payeeName { get; set; }
-        ///支付条目（短信摘要）
-        public string postscript { get; set; }
-        ///币种
-        public string currencyCode { get; set; }
-        ///钞汇/卷类标识
-        public string cashRemitCode { get; set; }
-        ///转账金额
-        public string amount { get; set; }
-        ///本笔交易账户余额
-        public string accountBalance { get; set; }
-        ///转账时间
-        public string tranDateTime { get; set; }
-        ///所在地域
-        public string transferAreaCode { get; set; }
-        ///币种
-        public string baseCurrencyCode { get; set; }
-        ///渠道类型
-        public string channelType { get; set; }
-        ///预付费卡标识
-        public string prepaidFlag { get; set; }
-        ///转入账户类型
-        public string payeeAccountType { get; set; }
-        ///语音通知手机号码
-        public string voiceAlertMobileNo { get; set; }
-        ///转账类型
-        public string transferType { get; set; }
-        ///付款附言
-        public string comment { get; set; }
-        ///签约账号
-        public string accountId { get; set; }
-        /// 付方混合账号序号
-        public string fromAccountIbkNum { get; set; }
-        ///业务类型
-        public string businessType { get; set; }
-        /// 收方混合账号序号
-        public string toAccountIbkNum { get; set; }
-        ///转入账户类型
-        public string payeeAccountNumber { get; set; }
-        /// 短信通知手机号码
-        public string smsAlertMobileNo { get; set; }
-        /// 转账ID
-        public string transferId { get; set; }
-        /// 币种：录入币种
-        public string feeCurrencyCode { get; set; }
-        /// 收方账号
-        public string accountNumber { get; set; }
-        ///支付渠道 web-网银 mb-手机银行 ATM-自动柜员机
-        public string crossRegionalSpreadCode { get; set; }
-        ///防重标识
-        public string token { get; set; }
-        ///发送短信 0 不发送短信1 发短信给本人2 发短信给他人
-        public string sendmbflg { get; set; }
-        ///转账类型 0-快速转账 1-同名转账
-        public string transFlg { get; set; }
-        ///转账类型 0人民币 1外币
-        public string type { get; set; }
-        ///规范化金额
-        public string tranAmount { get; set; }
-        ///基础汇率
-        public string baseRate { get; set; }
-        ///省略可转账账号信息，查询账户明细可取得
-        public string accountName { get; set; }
-        ///支付条目（短信摘要）
-        public string payeeNickName { get; set; }
-        ///省略可转账账号信息，查询账户明细可取得
-        public string accountAlias { get; set; }
+        public string fromAccountId { get; set; }   //付款账户.Result.accountId
+        public string toAccountId { get; set; }     //收款账户.Result.accountId
+        public string currency = "001";         //原币种
+        public string amount { get; set; }          //原金额
+        /// <summary>
+        /// Display-only: the setter discards values, so serialising and reading back keeps the
+        /// value in amount. For currency 027 the ".00" is dropped, e.g. "1234" shows "1,234";
+        /// others keep two decimals, "1,234.00". A non-numeric amount throws.
+        /// </summary>
+        public string Amount
+        {
+            get { 
+                if(amount==null)
+                { return ""; }
+                if (currency == "027")
+                {
+                    double sAmount = double.Parse(amount.ToString());
+                    return sAmount.ToString("N").Replace(".00", "");  
+                }
+                else
+                {
+                    return double.Parse(amount.ToString()).ToString("N");
+                }
+                
+            }
+            set { }
+        }          //原金额
+        /// <summary>
+        /// Defaults give an immediate transfer ("0") with no schedule fields, in currency 001.
+        /// </summary>
+        public string cashRemit = "00"; //钞汇标识
+        public string remark { get; set; }          //付款账号备注
+        /// <summary>
+        /// Filled from the token reply just before submit; it is empty until then.
+        /// </summary>
+        public string token { get; set; }           //交易码
+        public string executeType = "0";        //执行类型  
+        public string executeDate = "";         //执行日期    
+        public string startDate = "";           //开始日期  
+        public string endDate = "";         //结束日期  
+        public string cycleSelect = "";         //动态执行选择
     }
 }

@@ -12,26 +12,25 @@ namespace RALTAVIO.Object.AllChinaBankAccount
     /// <summary>
     /// 转入账户信息查询请求报文
     /// </summary>
-    public class STransferDetail
+    public class STransferQueryAccountDetail
     {
         /// <summary>
-        /// TDrequest always starts with one Request whose params object already exists, so
-        /// TDrequest[0]._x0070_arams can be filled directly. ManagementData.Queryjyxq holds the
-        /// shared instance, which App saves and restores.
+        /// TDrequest always starts with one TDRequest whose params object already exists, so
+        /// TDrequest[0]._x0070_arams can be filled directly.
         /// </summary>
-        public STransferDetail()
+        public STransferQueryAccountDetail()
         {
-            TDrequest.Add(new Request());
+            TDrequest.Add(new TDRequest());
         }
         /// tdrequest
-        public List<Request> TDrequest = new List<Request>();
+        public List<TDRequest> TDrequest = new List<TDRequest>();
         /// TDheader
         public Header header = new Header();
     }
     /// <summary>
     /// method and id are fixed per instance: "PsnTransferQueryAccountdetail" and "1".
     /// </summary>
-    public class Request
+    public class TDRequest
     {
         /// PsnTransferQueryAccountdetail
         public string method = "PsnTransferQueryAccountdetail";
