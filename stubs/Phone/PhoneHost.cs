@@ -498,13 +498,14 @@ namespace PhoneStandIn
                 return "no page";
             }
             text.AppendLine("page " + Page.GetType().Name);
-            foreach (FrameworkElement e in Walk(Page).Skip(1).Where(e => !string.IsNullOrEmpty(e.Name) && !(e is Panel)))
+            List<FrameworkElement> inLists = Walk(Page).OfType<ItemsControl>().SelectMany(i => i.ItemContainers).SelectMany(Walk).ToList();
+            foreach (FrameworkElement e in Walk(Page).Skip(1).Where(e => !(e is Panel) && (!string.IsNullOrEmpty(e.Name) || e is TextBlock && e.Bindings.Count > 0 && !inLists.Contains(e))))
             {
                 if (Hidden(e.Parent as FrameworkElement))
                 {
                     continue;
                 }
-                StringBuilder line = new StringBuilder("  " + e.Name + " (" + e.GetType().Name + ")");
+                StringBuilder line = new StringBuilder("  " + (e.Name ?? "{" + e.Bindings[0].Path + "}") + " (" + e.GetType().Name + ")");
                 if (e.Visibility == Visibility.Collapsed)
                 {
                     line.Append(" [collapsed]");

@@ -16,7 +16,9 @@ namespace System.Windows
     /// </summary>
     public class DependencyObject
     {
-        public Dispatcher Dispatcher { get { return Dispatcher.Current; } }
+        private readonly Dispatcher dispatcher = Dispatcher.Current;
+
+        public Dispatcher Dispatcher { get { return dispatcher; } }
     }
 
     public enum Visibility { Visible, Collapsed }
