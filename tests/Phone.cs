@@ -47,7 +47,7 @@ namespace RALTAVIO.Tests
             {
                 store.SaveStringToLocal("update.txt", DateTime.Now.Date.ToString("yyyy/MM/dd"));
             }
-            Host = new PhoneHost(() => new App(), () => App.RootFrame) { QuietMilliseconds = 250 };
+            Host = new PhoneHost(() => new App(), () => App.RootFrame);
         }
 
         private static int FreePort()

@@ -10,6 +10,7 @@ using System.IO;
 using System.Linq;
 using System.Runtime.Serialization;
 using System.Text;
+using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
@@ -29,6 +30,21 @@ namespace PhoneStandIn
         private List<KeyValuePair<string, byte[]>> savedAppState;
         private Type[] savedAppTypes;
         private IDictionary<string, object> savedPageState;
+        private static int requestsOut;
+
+        /// <summary>
+        /// Counts the HTTP requests under way, so the host knows the app is still waiting for one.
+        /// </summary>
+        static PhoneHost()
+        {
+            ActivitySource.AddActivityListener(new ActivityListener
+            {
+                ShouldListenTo = source => source.Name == "System.Net.Http",
+                Sample = (ref ActivityCreationOptions<ActivityContext> options) => ActivitySamplingResult.PropagationData,
+                ActivityStarted = activity => Interlocked.Increment(ref requestsOut),
+                ActivityStopped = activity => Interlocked.Decrement(ref requestsOut)
+            });
+        }
 
         /// <summary>
         /// The phone the app runs on; a plain one until a host starts an app.
@@ -155,11 +171,13 @@ namespace PhoneStandIn
 
         /// <summary>
         /// Runs queued work until the condition holds, the app closes, or nothing has come for
-        /// idleMilliseconds; returns whether the condition holds.
+        /// idleMilliseconds (longer while a request is under way); returns whether the condition
+        /// holds.
         /// </summary>
         public bool PumpUntil(Func<bool> condition, int idleMilliseconds = 5000)
         {
             Dispatcher dispatcher = Dispatcher.Current;
+            int waits = 0;
             while (!Closed)
             {
                 if (condition())
@@ -172,7 +190,7 @@ namespace PhoneStandIn
                     Run(action);
                     continue;
                 }
-                if (!dispatcher.WaitForWork(idleMilliseconds))
+                if (!dispatcher.WaitForWork(idleMilliseconds) && (Volatile.Read(ref requestsOut) <= 0 || ++waits > 20))
                 {
                     break;
                 }
