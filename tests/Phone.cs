@@ -113,6 +113,18 @@ namespace RALTAVIO.Tests
             WaitFor(loginName == "wangwu10" ? "NormalHomePage" : "HomePage");
         }
 
+        /// <summary>Whether the server holds a signed-in session.</summary>
+        public bool SignedIn
+        {
+            get
+            {
+                lock (Server)
+                {
+                    return Server.Sessions.Values.Any(s => s.Customer != null);
+                }
+            }
+        }
+
         public System.Text.Json.Nodes.JsonObject Customer(string loginName) { return Server.Customer(loginName); }
 
         public void Dispose()

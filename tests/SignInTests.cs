@@ -23,7 +23,7 @@ namespace RALTAVIO.Tests
                 phone.Host.Tap("登录");
                 Assert.Equal(message, phone.LastMessage);
                 Assert.Equal("MainPage", phone.Page);
-                Assert.DoesNotContain(phone.Server.Sessions.Values, s => s.Customer != null);
+                Assert.False(phone.SignedIn);
             }
         }
 
@@ -116,12 +116,12 @@ namespace RALTAVIO.Tests
                 phone.Host.Answers.Enqueue("cancel");
                 phone.Host.Back();
                 Assert.Equal(page, phone.Page);
-                Assert.Single(phone.Server.Sessions.Values, s => s.Customer != null);
+                Assert.True(phone.SignedIn);
                 phone.Host.Answers.Enqueue("ok");
                 phone.Host.Back();
                 phone.WaitFor("MainPage");
-                phone.Host.PumpUntil(() => phone.Server.Sessions.Values.All(s => s.Customer == null));
-                Assert.DoesNotContain(phone.Server.Sessions.Values, s => s.Customer != null);
+                phone.Host.PumpUntil(() => !phone.SignedIn);
+                Assert.False(phone.SignedIn);
             }
         }
     }
