@@ -33,9 +33,11 @@ namespace RALTAVIO.Tests
                 Assert.Equal("2026/12/13 工资 001 8,000.00 50,000.00", phone.Items("jyxq")[0]);
                 Assert.Throws<InvalidOperationException>(() => phone.Host.Tap("上一页"));
                 phone.Host.Tap("下一页");
+                phone.Host.PumpUntil(() => phone.Items("jyxq").Count == 2);
                 Assert.Equal(new[] { "2026/12/07 消费 001 99.90 43,537.95", "2026/12/06 缴费 001 150.00 43,637.85" }, phone.Items("jyxq"));
                 Assert.Throws<InvalidOperationException>(() => phone.Host.Tap("下一页"));
                 phone.Host.Tap("上一页");
+                phone.Host.PumpUntil(() => phone.Items("jyxq").Count == 10);
                 Assert.Equal(10, phone.Items("jyxq").Count);
             }
         }

@@ -32,6 +32,7 @@ namespace BankServer
         public string Id;
         public string Captcha;
         public JsonObject Customer;
+        public DateTime LastUsed = DateTime.Now;
         public Dictionary<string, Conversation> Conversations = new Dictionary<string, Conversation>();
     }
 
@@ -238,8 +239,16 @@ namespace BankServer
         {
             if (method == "LoginWP7")
             {
+                session.LastUsed = DateTime.Now;
                 return Login(p, session);
             }
+            int timeout = (int?)Data["sessionTimeoutSeconds"] ?? 600;
+            if (session.Customer != null && DateTime.Now - session.LastUsed > TimeSpan.FromSeconds(timeout))
+            {
+                Sessions.Remove(session.Id);
+                session.Customer = null;
+            }
+            session.LastUsed = DateTime.Now;
             if (session.Customer == null)
             {
                 throw new BankError("validation.session_invalid", "您的会话已失效，请重新登录");

@@ -65,34 +65,11 @@ namespace System.Windows.Controls
         }
     }
 
-    public class UserControl : Control
+    /// <summary>
+    /// A control made from its own XAML, which becomes its Content.
+    /// </summary>
+    public class UserControl : ContentControl
     {
-        private UIElement content;
-
-        public UIElement Content
-        {
-            get { return content; }
-            set
-            {
-                content = value;
-                FrameworkElement element = value as FrameworkElement;
-                if (element != null)
-                {
-                    element.Parent = this;
-                }
-            }
-        }
-
-        internal override IEnumerable<FrameworkElement> LogicalChildren
-        {
-            get
-            {
-                if (content is FrameworkElement)
-                {
-                    yield return (FrameworkElement)content;
-                }
-            }
-        }
     }
 
     public class Page : UserControl
