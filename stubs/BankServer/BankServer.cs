@@ -274,9 +274,11 @@ namespace BankServer
                     string token = "T" + random.Next(100000, 1000000);
                     ConversationOf(session, request).Tokens.Add(token);
                     return token;
-                case "PsnAccountQueryTransferDetail": return TransferDetail(customer, p, ConversationOf(session, request));
+                case "PsnAccountQueryTransferDetail":
+                    ConversationOf(session, request);
+                    return TransferDetail(customer, p);
                 case "PsnTransLinkTransferSubmit": return Transfer(customer, p, session, request);
-                case "PsnSVRLimitQuery": return Limits(customer);
+                case "PsnSVRLimitQuery": return customer["limits"].DeepClone();
                 case "PsnGetSecurityFactor":
                     return new JsonObject { ["_combinList"] = new JsonArray(new JsonObject { ["id"] = "4", ["name"] = "动态口令", ["safetyFactorList"] = new JsonArray() }) };
                 case "PsnSVRLimitConfirm": return LimitConfirm(customer, p, ConversationOf(session, request));
@@ -419,7 +421,7 @@ namespace BankServer
         /// The account's transactions in the date range, currency and (unless "00") cash/remit,
         /// newest first, one page from currentIndex; recordNumber counts all the matches.
         /// </summary>
-        private static JsonNode TransferDetail(JsonObject customer, JsonObject p, Conversation conversation)
+        private static JsonNode TransferDetail(JsonObject customer, JsonObject p)
         {
             JsonObject account = Account(customer, (string)p["accountId"]);
             DateTime start = Day(p["startDate"]);
@@ -455,7 +457,7 @@ namespace BankServer
             return value.ToString("0.00", CultureInfo.InvariantCulture);
         }
 
-        private JsonObject Limit(JsonObject customer, string serviceId)
+        private static JsonObject Limit(JsonObject customer, string serviceId)
         {
             return customer["limits"].AsArray().Select(l => l.AsObject()).First(l => (string)l["serviceId"] == serviceId);
         }
@@ -535,11 +537,6 @@ namespace BankServer
                 ["businessDigest"] = "关联账户转账" + (remark.Length > 0 ? " " + remark : ""),
                 ["chargeBack"] = "0"
             });
-        }
-
-        private static JsonNode Limits(JsonObject customer)
-        {
-            return customer["limits"].DeepClone();
         }
 
         /// <summary>

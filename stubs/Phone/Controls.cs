@@ -114,8 +114,6 @@ namespace System.Windows.Controls
     public class Grid : Panel { }
 
     public class StackPanel : Panel { }
-
-    public class Border : ContentControl { }
     #endregion
 
     #region ==========文本

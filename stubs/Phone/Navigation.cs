@@ -272,7 +272,6 @@ namespace Microsoft.Phone.Controls
     #region ==========工具包控件
     public class Panorama : ItemsControl
     {
-        public object Title { get; set; }
     }
 
     public class PanoramaItem : ContentControl

@@ -156,7 +156,6 @@ namespace PhoneStandIn
                 if (App == null || !App.RaiseUnhandledException(ex))
                 {
                     Close(ex.GetType().Name + ": " + ex.Message);
-                    if (Environment.GetEnvironmentVariable("PHONE_TRACE") != null) Console.Error.WriteLine(ex);
                 }
             }
         }

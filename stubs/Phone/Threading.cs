@@ -30,8 +30,6 @@ namespace System.Windows.Threading
             signal.Set();
         }
 
-        public bool CheckAccess() { return true; }
-
         internal bool TryTake(out Action a) { return queue.TryDequeue(out a); }
 
         internal int Count { get { return queue.Count; } }

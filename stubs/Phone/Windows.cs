@@ -272,7 +272,6 @@ namespace System.Windows.Input
     public class KeyEventArgs : RoutedEventArgs
     {
         public Key Key { get; set; }
-        public bool Handled { get; set; }
     }
 }
 
