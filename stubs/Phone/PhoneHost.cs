@@ -31,6 +31,9 @@ namespace PhoneStandIn
         private Type[] savedAppTypes;
         private IDictionary<string, object> savedPageState;
         private static int requestsOut;
+        private static readonly AsyncLocal<PhoneHost> startedBy = new AsyncLocal<PhoneHost>(OnThreadChanged);
+        private int hostThread;
+        private int threadsAtWork;
 
         /// <summary>
         /// Counts the HTTP requests under way, so the host knows the app is still waiting for one.
@@ -44,6 +47,26 @@ namespace PhoneStandIn
                 ActivityStarted = activity => Interlocked.Increment(ref requestsOut),
                 ActivityStopped = activity => Interlocked.Decrement(ref requestsOut)
             });
+        }
+
+        /// <summary>
+        /// Counts the other threads that run work the app started (a request's callbacks), so the
+        /// host knows the app is still busy before a request goes out and after its answer came.
+        /// </summary>
+        private static void OnThreadChanged(AsyncLocalValueChangedArgs<PhoneHost> args)
+        {
+            if (!args.ThreadContextChanged)
+            {
+                return;
+            }
+            if (args.CurrentValue != null && args.CurrentValue.hostThread != Environment.CurrentManagedThreadId)
+            {
+                Interlocked.Increment(ref args.CurrentValue.threadsAtWork);
+            }
+            if (args.PreviousValue != null && args.PreviousValue.hostThread != Environment.CurrentManagedThreadId)
+            {
+                Interlocked.Decrement(ref args.PreviousValue.threadsAtWork);
+            }
         }
 
         /// <summary>
@@ -90,6 +113,8 @@ namespace PhoneStandIn
         public void Start()
         {
             Current = this;
+            hostThread = Environment.CurrentManagedThreadId;
+            startedBy.Value = this;
             Dispatcher.Reset();
             Run(() =>
             {
@@ -161,6 +186,14 @@ namespace PhoneStandIn
         }
 
         /// <summary>
+        /// Whether a request is under way, or work the app started waits for or runs on another thread.
+        /// </summary>
+        private bool Busy
+        {
+            get { return Volatile.Read(ref requestsOut) > 0 || Volatile.Read(ref threadsAtWork) > 0 || ThreadPool.PendingWorkItemCount > 0; }
+        }
+
+        /// <summary>
         /// Runs queued work until nothing new has come for QuietMilliseconds.
         /// </summary>
         public void Pump()
@@ -189,7 +222,7 @@ namespace PhoneStandIn
                     Run(action);
                     continue;
                 }
-                if (!dispatcher.WaitForWork(idleMilliseconds) && (Volatile.Read(ref requestsOut) <= 0 || ++waits > 20))
+                if (!dispatcher.WaitForWork(idleMilliseconds) && (!Busy || ++waits > 20))
                 {
                     break;
                 }
