@@ -117,7 +117,11 @@ namespace RALTAVIO
         /// </summary>
         private void OnConnectionTimeout()
         {
-
+            Dispatcher.BeginInvoke(delegate()
+                {
+                    MessageBox.Show("连接服务器超时");
+                    SetLoadVisible(false);
+                });
         }
 
         /// <summary>

@@ -302,7 +302,7 @@ namespace RALTAVIO
                 MessageBox.Show("新密码和原密码不能相同，请重新输入！");
                 NewPass.Focus();
             }
-            else if (userid.Text == newPass)
+            else if (message.Text == newPass)
             {
                 MessageBox.Show("密码不能与登录手机号或用户名相同，请重新输入！");
                 NewPass.Focus();

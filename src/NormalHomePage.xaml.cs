@@ -77,7 +77,10 @@ namespace RALTAVIO
         }
         private void OnConnectionTimeout()
         {
-
+            this.Dispatcher.BeginInvoke(delegate
+            {
+                MessageBox.Show("连接服务器超时");
+            });
         }
 
         protected override void OnBackKeyPress(System.ComponentModel.CancelEventArgs e)

@@ -388,7 +388,12 @@ namespace RALTAVIO
             
         }
         void OnConnectionTimeout()
-        { 
+        {
+            Dispatcher.BeginInvoke(delegate()
+                {
+                    MessageBox.Show("连接服务器超时");
+                    SetLoadVisible(false);
+                });
         }
 
         /// <summary>

@@ -69,7 +69,11 @@ namespace RALTAVIO
         }
         private void OnConnectionTimeout()
         {
-            
+            Dispatcher.BeginInvoke(delegate()
+                {
+                    MessageBox.Show("连接服务器超时");
+                    SetLoadVisible(false);
+                });
         }
 
         /// <summary>
@@ -150,7 +154,7 @@ namespace RALTAVIO
                         SetLoadVisible(false);//隐藏加载界面
                         // The full response JSON is passed in the query string for the success
                         // page to parse.
-                        NavigationService.Navigate(new Uri("/TradeSucceed.xaml?str="+str, UriKind.Relative));
+                        NavigationService.Navigate(new Uri("/TradeSucceed.xaml?str="+Uri.EscapeDataString(str), UriKind.Relative));
                         ApplicationBar.IsVisible=false;
                     }
                     else//好像有错误

@@ -49,6 +49,7 @@ namespace RALTAVIO.Tests
         [InlineData("abc1", "newpass88", "newpass88", "旧密码长度应为6到20位，请重新输入！")]
         [InlineData("abc12345", "new1", "new1", "新密码长度应为8到20位，请重新输入！")]
         [InlineData("abc12345", "abc12345", "abc12345", "新密码和原密码不能相同，请重新输入！")]
+        [InlineData("abc12345", "modify02", "modify02", "密码不能与登录手机号或用户名相同，请重新输入！")]
         [InlineData("abc12345", "newpass88", "newpass89", "新密码和确认密码不一致，请重新输入！")]
         [InlineData("abc12345", "13800000002", "13800000002", "密码不能等于手机号，请重新输入！")]
         [InlineData("abc12345", "19850505", "19850505", "密码不能设置为证件号的子串，请重新输入！")]

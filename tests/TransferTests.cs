@@ -35,15 +35,16 @@ namespace RALTAVIO.Tests
                 Assert.Equal(new[] { "人民币元", "美元现钞", "美元现汇", "日元现汇" }, phone.Items("CcurrencyCode"));
                 phone.Host.Pick("SelectAccount", 1);
                 phone.Host.Type("money", "1000");
-                phone.Host.Type("furInfo", "房租");
+                phone.Host.Type("furInfo", "房租&水电");
                 phone.Host.Tap("确定");
                 phone.WaitFor("SureInformationPage");
-                Assert.Equal(new[] { "6217******5678", "6013******2345", "人民币元", "-", "1,000.00", "房租" },
+                Assert.Equal(new[] { "6217******5678", "6013******2345", "人民币元", "-", "1,000.00", "房租&水电" },
                     new[] { "zczf", "zrzf", "bz", "chbz", "zzje", "bzxx" }.Select(phone.Text).ToArray());
                 phone.Host.Tap("确定");
                 phone.WaitFor("TradeSucceed");
                 Assert.Contains("{Amount} (TextBlock): 1,000.00", phone.Host.Show());
                 Assert.Contains("{toAccountNumber} (TextBlock): 6013821900012345", phone.Host.Show());
+                Assert.Contains("{furInfo} (TextBlock): 房租&水电", phone.Host.Show());
                 Assert.Equal("49000.00", Balance(phone, "1001", "001"));
                 Assert.Equal("9000.00", Balance(phone, "1003", "001"));
                 phone.Host.Tap("确定");
@@ -83,7 +84,7 @@ namespace RALTAVIO.Tests
         [Fact]
         public void AmountOverTheBalanceIsRefused()
         {
-            using (Phone phone = OpenTransfer(1))
+            using (Phone phone = OpenTransfer(3))
             {
                 phone.Host.Type("money", "20000");
                 phone.Host.Tap("确定");
@@ -92,7 +93,32 @@ namespace RALTAVIO.Tests
                 phone.Host.PumpUntil(() => phone.Host.Messages.Count > 0);
                 Assert.Equal("转出账户余额不足", phone.LastMessage);
                 Assert.Equal("SureInformationPage", phone.Page);
-                Assert.Equal("10000.00", Balance(phone, "1002", "001"));
+                Assert.Equal("5000.00", Balance(phone, "1008", "001"));
+                phone.Host.Back();
+                phone.WaitFor("SetAssociationAccount");
+                phone.Host.Type("money", "100");
+                phone.Host.Tap("确定");
+                phone.WaitFor("SureInformationPage");
+                phone.Host.Tap("确定");
+                phone.WaitFor("TradeSucceed");
+                Assert.Equal("4900.00", Balance(phone, "1008", "001"));
+            }
+        }
+
+        [Fact]
+        public void SubmitWithNoAnswerTimesOutAndCanBeTappedAgain()
+        {
+            using (Phone phone = OpenTransfer(0))
+            {
+                phone.Server.Hang.Add("PsnTransLinkTransferSubmit");
+                phone.Host.Type("money", "100");
+                phone.Host.Tap("确定");
+                phone.WaitFor("SureInformationPage");
+                phone.Host.Tap("确定");
+                phone.Host.Wait(300);
+                Assert.Equal("连接服务器超时", phone.LastMessage);
+                Assert.False(PhoneStandIn.PhoneHost.CanUse(phone.Host.Find("load")));
+                phone.Host.Tap("确定");
             }
         }
 

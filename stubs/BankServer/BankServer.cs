@@ -142,7 +142,8 @@ namespace BankServer
                 catch (Exception ex)
                 {
                     Log("error: " + ex.Message);
-                    context.Response.Abort();
+                    context.Response.StatusCode = 500;
+                    context.Response.Close();
                 }
             }
         }

@@ -214,13 +214,13 @@ namespace System.Windows.Controls
         protected override void InsertItem(int index, object item)
         {
             base.InsertItem(index, item);
-            owner.OnItemsChanged();
+            if (!owner.filling) owner.OnItemsChanged();
         }
 
         protected override void ClearItems()
         {
             base.ClearItems();
-            owner.OnItemsChanged();
+            if (!owner.filling) owner.OnItemsChanged();
         }
     }
 
@@ -232,7 +232,10 @@ namespace System.Windows.Controls
     {
         private IEnumerable itemsSource;
         private DataTemplate itemTemplate;
-        private bool filling;
+        /// <summary>
+        /// True while ItemsSource replaces the items, which is one change to them.
+        /// </summary>
+        internal bool filling;
 
         public ItemsControl() { Items = new ItemCollection(this); }
 
@@ -275,10 +278,6 @@ namespace System.Windows.Controls
 
         internal virtual void OnItemsChanged()
         {
-            if (filling)
-            {
-                return;
-            }
             ItemContainers.Clear();
             foreach (object item in Items)
             {

@@ -103,7 +103,10 @@ namespace PhoneStandIn
         public PhoneApplicationPage Page { get { return Frame == null ? null : Frame.Content as PhoneApplicationPage; } }
 
         /// <summary>How long the app must stay idle before it counts as quiet.</summary>
-        public int QuietMilliseconds { get; set; } = 400;
+        public int QuietMilliseconds { get; set; } = 10;
+
+        /// <summary>How long a request under way, with nothing else to do, is waited for.</summary>
+        public int RequestMilliseconds { get; set; } = 2000;
         #endregion
 
         #region ==========启动
@@ -186,11 +189,11 @@ namespace PhoneStandIn
         }
 
         /// <summary>
-        /// Whether a request is under way, or work the app started waits for or runs on another thread.
+        /// Whether work the app started (a request's callbacks) waits for or runs on another thread.
         /// </summary>
-        private bool Busy
+        private bool Working
         {
-            get { return Volatile.Read(ref requestsOut) > 0 || Volatile.Read(ref threadsAtWork) > 0 || ThreadPool.PendingWorkItemCount > 0; }
+            get { return Volatile.Read(ref threadsAtWork) > 0 || ThreadPool.PendingWorkItemCount > 0; }
         }
 
         /// <summary>
@@ -203,13 +206,15 @@ namespace PhoneStandIn
 
         /// <summary>
         /// Runs queued work until the condition holds, the app closes, or nothing has come for
-        /// idleMilliseconds (longer while a request is under way); returns whether the condition
+        /// idleMilliseconds twice in a row while no work is left on other threads and no request
+        /// has been under way for longer than RequestMilliseconds; returns whether the condition
         /// holds.
         /// </summary>
         public bool PumpUntil(Func<bool> condition, int idleMilliseconds = 5000)
         {
             Dispatcher dispatcher = Dispatcher.Current;
-            int waits = 0;
+            Stopwatch sinceWork = Stopwatch.StartNew();
+            bool quietOnce = false;
             while (!Closed)
             {
                 if (condition())
@@ -220,11 +225,30 @@ namespace PhoneStandIn
                 if (dispatcher.TryTake(out action))
                 {
                     Run(action);
+                    sinceWork.Restart();
+                    quietOnce = false;
                     continue;
                 }
-                if (!dispatcher.WaitForWork(idleMilliseconds) && (!Busy || ++waits > 20))
+                if (dispatcher.WaitForWork(idleMilliseconds))
+                {
+                    continue;
+                }
+                if (Working)
+                {
+                    sinceWork.Restart();
+                    quietOnce = false;
+                }
+                else if (Volatile.Read(ref requestsOut) > 0 && sinceWork.ElapsedMilliseconds < RequestMilliseconds)
+                {
+                    quietOnce = false;
+                }
+                else if (quietOnce)
                 {
                     break;
+                }
+                else
+                {
+                    quietOnce = true;
                 }
             }
             return condition();

@@ -53,7 +53,7 @@ namespace System.Windows
         public event RoutedEventHandler Loaded;
 
         /// <summary>
-        /// Inherited from the parent unless set here; setting it refreshes the bindings below.
+        /// Inherited from the parent unless set here; setting a new value refreshes the bindings below.
         /// </summary>
         public object DataContext
         {
@@ -68,6 +68,10 @@ namespace System.Windows
             }
             set
             {
+                if (dataContextSet && Equals(dataContext, value))
+                {
+                    return;
+                }
                 dataContext = value;
                 dataContextSet = true;
                 XamlLoader.RefreshBindings(this);
