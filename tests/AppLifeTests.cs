@@ -23,8 +23,7 @@ namespace RALTAVIO.Tests
                 {
                     phone.Server.Sessions.Clear();
                 }
-                phone.Host.TapItem("zhgl", 0);
-                phone.WaitFor("MainPage");
+                phone.OpenItem("zhgl", 0, "MainPage");
                 Assert.Contains("您的会话已失效，请重新登录", phone.Host.Messages);
             }
         }
@@ -63,16 +62,12 @@ namespace RALTAVIO.Tests
             using (Phone phone = new Phone().Start())
             {
                 phone.Home();
-                phone.Host.TapItem("zhgl", 1);
-                phone.WaitFor("TradePage");
-                phone.Host.TapItem("jyxq", 0);
-                phone.WaitFor("TradeDetailPage");
+                phone.OpenItem("zhgl", 1, "TradePage");
+                phone.OpenItem("jyxq", 0, "TradeDetailPage");
                 phone.Host.Back();
                 phone.Host.Back();
-                phone.Host.TapItem("zhhk", 0);
-                phone.WaitFor("AssociationAccount");
-                phone.Host.TapItem("glzh", 0);
-                phone.WaitFor("SetAssociationAccount");
+                phone.OpenItem("zhhk", 0, "AssociationAccount");
+                phone.OpenItem("glzh", 0, "SetAssociationAccount");
                 phone.Host.Type("money", "100");
                 phone.Host.Tap("确定");
                 phone.WaitFor("SureInformationPage");

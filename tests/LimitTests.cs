@@ -12,10 +12,8 @@ namespace RALTAVIO.Tests
         {
             Phone phone = new Phone().Start();
             phone.Home();
-            phone.Host.TapItem("grsz", 0);
-            phone.WaitFor("LimitSetup");
-            phone.Host.TapItem("listType", 0);
-            phone.WaitFor("ReadLimit");
+            phone.OpenItem("grsz", 0, "LimitSetup");
+            phone.OpenItem("listType", 0, "ReadLimit");
             phone.Host.PumpUntil(() => phone.Text("drxe").Length > 0);
             phone.Host.Pump();
             return phone;
@@ -41,10 +39,8 @@ namespace RALTAVIO.Tests
                 Assert.Equal("1000", Limit(phone));
                 phone.Host.Back();
                 phone.WaitFor("HomePage");
-                phone.Host.TapItem("zhhk", 0);
-                phone.WaitFor("AssociationAccount");
-                phone.Host.TapItem("glzh", 0);
-                phone.WaitFor("SetAssociationAccount");
+                phone.OpenItem("zhhk", 0, "AssociationAccount");
+                phone.OpenItem("glzh", 0, "SetAssociationAccount");
                 phone.Host.Type("money", "2000");
                 phone.Host.Tap("确定");
                 phone.WaitFor("SureInformationPage");

@@ -96,6 +96,13 @@ namespace RALTAVIO.Tests
             Host.Pump();
         }
 
+        /// <summary>Taps the link in item INDEX of a list and waits for the page it opens.</summary>
+        public void OpenItem(string list, int index, string page)
+        {
+            Host.TapItem(list, index);
+            WaitFor(page);
+        }
+
         public void SignIn(string loginName, string password = "abc12345")
         {
             Host.Type("username", loginName);

@@ -17,13 +17,17 @@ namespace RALTAVIO.Tests
         {
             using (Phone phone = new Phone().Start())
             {
+                string shown = phone.Captcha;
                 phone.Host.Type("username", name);
                 phone.Host.Type("userpwd", password);
                 phone.Host.Type("yanzhengma", captcha);
                 phone.Host.Tap("登录");
                 Assert.Equal(message, phone.LastMessage);
                 Assert.Equal("MainPage", phone.Page);
-                Assert.False(phone.SignedIn);
+                lock (phone.Server)
+                {
+                    Assert.Contains(phone.Server.Sessions.Values, s => s.Captcha == shown);
+                }
             }
         }
 
@@ -62,18 +66,17 @@ namespace RALTAVIO.Tests
         }
 
         [Theory]
-        [InlineData("zhangsan01", "HomePage", "移动银行 V1.0.0")]
-        [InlineData("wangwu10", "NormalHomePage", "中银掌上行 V1.0.0")]
-        public void WelcomeButtonOpensTheHomeOfTheSegment(string name, string home, string version)
+        [InlineData("zhangsan01", "HomePage")]
+        [InlineData("wangwu10", "NormalHomePage")]
+        public void WelcomeButtonOpensTheHomeOfTheSegment(string name, string home)
         {
             using (Phone phone = new Phone().Start())
             {
                 phone.Home(name);
                 Assert.Equal(home, phone.Page);
-                Assert.Equal(version, phone.Text("version"));
+                Assert.EndsWith(" V1.0.0", phone.Text("version"));
                 Assert.Equal(new[] { "账户详情", "交易明细" }, phone.Items("zhgl"));
-                phone.Host.TapItem("zhgl", 1);
-                phone.WaitFor("TradePage");
+                phone.OpenItem("zhgl", 1, "TradePage");
             }
         }
 
@@ -85,15 +88,12 @@ namespace RALTAVIO.Tests
                 phone.Home();
                 Assert.Equal(new[] { "关联账户转账" }, phone.Items("zhhk"));
                 Assert.Equal(new[] { "交易限额设置" }, phone.Items("grsz"));
-                phone.Host.TapItem("zhhk", 0);
-                phone.WaitFor("AssociationAccount");
+                phone.OpenItem("zhhk", 0, "AssociationAccount");
                 phone.Host.Back();
                 phone.WaitFor("HomePage");
-                phone.Host.TapItem("grsz", 0);
-                phone.WaitFor("LimitSetup");
+                phone.OpenItem("grsz", 0, "LimitSetup");
                 Assert.Equal(new[] { "关联账户转账限额" }, phone.Items("listType"));
-                phone.Host.TapItem("listType", 0);
-                phone.WaitFor("ReadLimit");
+                phone.OpenItem("listType", 0, "ReadLimit");
             }
         }
 

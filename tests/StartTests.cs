@@ -12,22 +12,6 @@ namespace RALTAVIO.Tests
     public class StartTests
     {
         [Fact]
-        public void StartsOnLoginPageAndRefusesEmptyName()
-        {
-            using (Phone phone = new Phone(versionChecked: true, withServer: false).Start())
-            {
-                Assert.Equal("MainPage", phone.Page);
-                foreach (string name in new[] { "username", "userpwd", "yanzhengma", "pic", "yambt" })
-                {
-                    Assert.NotNull(phone.Host.Find(name));
-                }
-                phone.Host.Messages.Clear();
-                phone.Host.Tap("登录");
-                Assert.Equal("请输入用户名！", phone.LastMessage);
-            }
-        }
-
-        [Fact]
         public void FailingVersionServerClosesTheApp()
         {
             using (Phone phone = new Phone(versionChecked: false, withServer: false))

@@ -12,10 +12,8 @@ namespace RALTAVIO.Tests
         {
             Phone phone = new Phone().Start();
             phone.Home();
-            phone.Host.TapItem("zhgl", 1);
-            phone.WaitFor("TradePage");
-            phone.Host.TapItem("jyxq", 0);
-            phone.WaitFor("TradeDetailPage");
+            phone.OpenItem("zhgl", 1, "TradePage");
+            phone.OpenItem("jyxq", 0, "TradeDetailPage");
             return phone;
         }
 

@@ -13,10 +13,8 @@ namespace RALTAVIO.Tests
         {
             Phone phone = new Phone().Start();
             phone.Home();
-            phone.Host.TapItem("zhhk", 0);
-            phone.WaitFor("AssociationAccount");
-            phone.Host.TapItem("glzh", account);
-            phone.WaitFor("SetAssociationAccount");
+            phone.OpenItem("zhhk", 0, "AssociationAccount");
+            phone.OpenItem("glzh", account, "SetAssociationAccount");
             return phone;
         }
 
@@ -133,8 +131,7 @@ namespace RALTAVIO.Tests
                 {
                     accounts.Remove(other);
                 }
-                phone.Host.TapItem("zhhk", 0);
-                phone.WaitFor("HomePage");
+                phone.OpenItem("zhhk", 0, "HomePage");
                 Assert.Contains("关联账户转账至少需要两个以上的手机银行账户，您无法进行此交易！", phone.Host.Messages);
             }
         }

@@ -62,13 +62,11 @@ namespace BankServer
             {
                 Hang.Add((string)method);
             }
-            Port = port;
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
         }
 
         #region ==========状态
         public JsonObject Data { get; private set; }
-        public int Port { get; private set; }
         public Dictionary<string, Session> Sessions { get; } = new Dictionary<string, Session>();
 
         /// <summary>Methods that get no answer at all, to show the client's timeout.</summary>

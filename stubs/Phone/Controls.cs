@@ -18,17 +18,16 @@ namespace System.Windows.Controls
         public event KeyEventHandler KeyDown;
 
         /// <summary>
-        /// Focus is only recorded, for the host to show.
+        /// Nothing is drawn and no keyboard comes up, so focus changes nothing.
         /// </summary>
         public bool Focus()
         {
-            PhoneStandIn.PhoneHost.Current.Focused = this;
             return true;
         }
 
         internal void RaiseKeyDown(Key key)
         {
-            KeyDown?.Invoke(this, new KeyEventArgs { Key = key, OriginalSource = this });
+            KeyDown?.Invoke(this, new KeyEventArgs { Key = key });
         }
     }
 
@@ -145,7 +144,7 @@ namespace System.Windows.Controls
                     return;
                 }
                 text = newText;
-                Dispatcher.BeginInvoke(() => TextChanged?.Invoke(this, new TextChangedEventArgs { OriginalSource = this }));
+                Dispatcher.BeginInvoke(() => TextChanged?.Invoke(this, new TextChangedEventArgs()));
             }
         }
 
@@ -318,13 +317,6 @@ namespace System.Windows.Controls
 
     public class SelectionChangedEventArgs : RoutedEventArgs
     {
-        public SelectionChangedEventArgs(IList removedItems, IList addedItems)
-        {
-            RemovedItems = removedItems;
-            AddedItems = addedItems;
-        }
-        public IList AddedItems { get; private set; }
-        public IList RemovedItems { get; private set; }
     }
     #endregion
 }
@@ -340,7 +332,7 @@ namespace System.Windows.Controls.Primitives
 
         internal virtual void OnClick()
         {
-            Click?.Invoke(this, new RoutedEventArgs { OriginalSource = this });
+            Click?.Invoke(this, new RoutedEventArgs());
         }
 
         internal void Tap() { OnClick(); }

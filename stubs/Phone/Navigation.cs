@@ -12,28 +12,14 @@ using PhoneStandIn;
 
 namespace System.Windows.Navigation
 {
-    public enum NavigationMode { New, Back, Forward, Refresh, Reset }
-
     public class NavigationEventArgs : EventArgs
     {
-        public NavigationEventArgs(object content, Uri uri, NavigationMode mode)
-        {
-            Content = content;
-            Uri = uri;
-            NavigationMode = mode;
-        }
-        public object Content { get; private set; }
-        public Uri Uri { get; private set; }
-        public NavigationMode NavigationMode { get; private set; }
     }
 
     public delegate void NavigatedEventHandler(object sender, NavigationEventArgs e);
 
     public class NavigationFailedEventArgs : EventArgs
     {
-        public Exception Exception { get; internal set; }
-        public Uri Uri { get; internal set; }
-        public bool Handled { get; set; }
     }
 
     public delegate void NavigationFailedEventHandler(object sender, NavigationFailedEventArgs e);
@@ -190,18 +176,18 @@ namespace Microsoft.Phone.Controls
             {
                 page = CreatePage(source, null);
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                NavigationFailed?.Invoke(this, new NavigationFailedEventArgs { Exception = ex, Uri = source });
+                NavigationFailed?.Invoke(this, new NavigationFailedEventArgs());
                 throw;
             }
             PhoneApplicationPage old = Content as PhoneApplicationPage;
             if (old != null)
             {
-                old.RaiseNavigatedFrom(new NavigationEventArgs(page, source, NavigationMode.New));
+                old.RaiseNavigatedFrom(new NavigationEventArgs());
                 backStack.Add(new JournalEntry { Source = CurrentSource, Page = old });
             }
-            Show(page, source, NavigationMode.New);
+            Show(page, source);
         }
 
         private void GoBackNow()
@@ -215,9 +201,9 @@ namespace Microsoft.Phone.Controls
             PhoneApplicationPage old = Content as PhoneApplicationPage;
             if (old != null)
             {
-                old.RaiseNavigatedFrom(new NavigationEventArgs(page, entry.Source, NavigationMode.Back));
+                old.RaiseNavigatedFrom(new NavigationEventArgs());
             }
-            Show(page, entry.Source, NavigationMode.Back);
+            Show(page, entry.Source);
         }
 
         internal PhoneApplicationPage CreatePage(Uri source, IDictionary<string, object> state)
@@ -236,11 +222,11 @@ namespace Microsoft.Phone.Controls
             return page;
         }
 
-        internal void Show(PhoneApplicationPage page, Uri source, NavigationMode mode)
+        internal void Show(PhoneApplicationPage page, Uri source)
         {
             Content = page;
             CurrentSource = source;
-            NavigationEventArgs args = new NavigationEventArgs(page, source, mode);
+            NavigationEventArgs args = new NavigationEventArgs();
             Navigated?.Invoke(this, args);
             page.RaiseNavigatedTo(args);
             Dispatcher.BeginInvoke(() =>
@@ -315,11 +301,8 @@ namespace Microsoft.Phone.Controls
             object now = SelectedItem;
             if (!Equals(selected, now))
             {
-                object old = selected;
                 selected = now;
-                SelectionChanged?.Invoke(this, new SelectionChangedEventArgs(
-                    old == null ? new List<object>() : new List<object> { old },
-                    now == null ? new List<object>() : new List<object> { now }));
+                SelectionChanged?.Invoke(this, new SelectionChangedEventArgs());
             }
         }
     }

@@ -97,7 +97,6 @@ namespace PhoneStandIn
         public bool Closed { get; private set; }
         public string CloseReason { get; private set; }
         public bool Deactivated { get; private set; }
-        public Control Focused { get; internal set; }
         public Application App { get; private set; }
         public PhoneApplicationFrame Frame { get; private set; }
         public PhoneApplicationPage Page { get { return Frame == null ? null : Frame.Content as PhoneApplicationPage; } }
@@ -437,7 +436,7 @@ namespace PhoneStandIn
         {
             Act(() =>
             {
-                Page.RaiseNavigatedFrom(new NavigationEventArgs(null, new Uri("app://external/"), NavigationMode.New));
+                Page.RaiseNavigatedFrom(new NavigationEventArgs());
                 PhoneApplicationService.Current.RaiseDeactivated();
                 savedAppState = Write(PhoneApplicationService.Current.State, out savedAppTypes);
                 savedPageState = RoundTrip(Page.State);
@@ -458,7 +457,7 @@ namespace PhoneStandIn
                 PhoneApplicationService.Current.State = Read(savedAppState, savedAppTypes);
                 PhoneApplicationService.Current.RaiseActivated();
                 Uri source = Frame.CurrentSource;
-                Frame.Show(Frame.CreatePage(source, savedPageState), source, NavigationMode.Back);
+                Frame.Show(Frame.CreatePage(source, savedPageState), source);
             });
         }
 

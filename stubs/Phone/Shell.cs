@@ -37,11 +37,6 @@ namespace Microsoft.Phone.Shell
 
         internal void Tap() { Click?.Invoke(this, EventArgs.Empty); }
     }
-
-    /// <summary>Only set from XAML; nothing is drawn.</summary>
-    public static class SystemTray
-    {
-    }
     #endregion
 
     #region ==========生命周期
@@ -168,22 +163,11 @@ namespace System.Windows.Media.Imaging
     public class BitmapImage : BitmapSource
     {
         public BitmapImage() { }
-
-        public BitmapImage(Uri uriSource) { UriSource = uriSource; }
-
-        public Uri UriSource { get; set; }
     }
 
     public class WriteableBitmap : BitmapSource
     {
-        public WriteableBitmap(int pixelWidth, int pixelHeight)
-        {
-            PixelWidth = pixelWidth;
-            PixelHeight = pixelHeight;
-        }
-
-        public int PixelWidth { get; private set; }
-        public int PixelHeight { get; private set; }
+        public WriteableBitmap(int pixelWidth, int pixelHeight) { }
 
         public void LoadJpeg(Stream source) { SetSource(source); }
 

@@ -32,7 +32,6 @@ namespace System.Windows
 
     public class RoutedEventArgs : EventArgs
     {
-        public object OriginalSource { get; set; }
     }
 
     /// <summary>
@@ -104,7 +103,7 @@ namespace System.Windows
 
         internal void RaiseLoaded()
         {
-            Loaded?.Invoke(this, new RoutedEventArgs { OriginalSource = this });
+            Loaded?.Invoke(this, new RoutedEventArgs());
             foreach (FrameworkElement child in new List<FrameworkElement>(LogicalChildren))
             {
                 child.RaiseLoaded();
@@ -125,8 +124,6 @@ namespace System.Windows
             }
             set { base[key] = value; }
         }
-
-        public bool Contains(object key) { return ContainsKey(key); }
     }
 
     public class FrameworkTemplate : DependencyObject
@@ -210,7 +207,7 @@ namespace System.Windows
         public static StreamResourceInfo GetResourceStream(Uri uriResource)
         {
             Stream stream = XamlLoader.OpenResource(uriResource.OriginalString);
-            return stream == null ? null : new StreamResourceInfo(stream, null);
+            return stream == null ? null : new StreamResourceInfo(stream);
         }
     }
     #endregion
@@ -248,13 +245,11 @@ namespace System.Windows.Resources
 {
     public class StreamResourceInfo
     {
-        public StreamResourceInfo(System.IO.Stream stream, string contentType)
+        public StreamResourceInfo(System.IO.Stream stream)
         {
             Stream = stream;
-            ContentType = contentType;
         }
         public System.IO.Stream Stream { get; private set; }
-        public string ContentType { get; private set; }
     }
 }
 
