@@ -205,9 +205,8 @@ namespace PhoneStandIn
 
         /// <summary>
         /// Runs queued work until the condition holds, the app closes, or nothing has come for
-        /// idleMilliseconds twice in a row while no work is left on other threads and no request
-        /// has been under way for longer than RequestMilliseconds; returns whether the condition
-        /// holds.
+        /// idleMilliseconds twice in a row with no work left on other threads; a request under way
+        /// is waited for up to RequestMilliseconds. Returns whether the condition holds.
         /// </summary>
         public bool PumpUntil(Func<bool> condition, int idleMilliseconds = 5000)
         {
