@@ -57,6 +57,24 @@ namespace RALTAVIO.Tests
         }
 
         [Fact]
+        public void AnsweredRequestDoesNotTimeOutTheNextOneOnTheSameClient()
+        {
+            using (Phone phone = new Phone().Start())
+            {
+                string captcha = phone.Captcha;
+                phone.SignIn("zhangsan01", "wrong123");
+                phone.Host.PumpUntil(() => phone.Captcha != captcha);
+                phone.Host.Wait(200);
+                phone.Server.Hang.Add("LoginWP7");
+                phone.SignIn("zhangsan01");
+                phone.Host.Wait(100);
+                Assert.Single(phone.Host.Messages);
+                phone.Host.Wait(200);
+                Assert.Equal("连接服务器超时", phone.LastMessage);
+            }
+        }
+
+        [Fact]
         public void TombstoneRoundTripPutsStateBack()
         {
             using (Phone phone = new Phone().Start())

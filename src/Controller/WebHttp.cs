@@ -77,7 +77,9 @@ namespace RALTAVIO.Controller
                 request.UserAgent = strUserAgent;
             }
             // The timer is created on the calling thread. DispatcherTimer ticks on that thread's
-            // dispatcher, so this should be called from the UI thread.
+            // dispatcher, so this should be called from the UI thread. The previous request's
+            // timer is stopped, so it cannot time out this one.
+            if (tmr != null) { tmr.Stop(); }
             tmr = new DispatcherTimer();
             tmr.Interval = TimeSpan.FromSeconds(time);
             tmr.Tick += new EventHandler(tmr_Tick);
@@ -107,15 +109,23 @@ namespace RALTAVIO.Controller
                 stream.Close();
                 request.BeginGetResponse(new AsyncCallback(ResponseCallback), request);
             }
-            catch { }
+            catch (Exception ex)
+            {
+                // No response follows, so no timeout either; the failure is reported unless the
+                // request was aborted on purpose.
+                _stopTimer = true;
+                if (tickstop == false && OnError != null) OnError(ex);
+                tickstop = false;
+            }
       }
       /// <summary>
       /// Throws NullReferenceException if DoHttpWebRequest has never run, because tmr is still
-      /// null. The tickstop flag makes the abort's exception stay silent.
+      /// null. Only a request still waiting for its response is aborted; the tickstop flag makes
+      /// the abort's exception stay silent.
       /// </summary>
       public void StopConnection()
         {
-            if (tmr.IsEnabled)
+            if (tmr.IsEnabled && _stopTimer == false)
             {
                 tickstop = true;
                 tmr.Stop();
@@ -124,16 +134,17 @@ namespace RALTAVIO.Controller
         }
        bool tickstop = false;
       /// <summary>
-      /// The timeout fires only if no response has arrived yet. The abort then makes
-      /// ResponseCallback fail, and tickstop keeps that failure from being reported again.
+      /// The timer ticks once and stops. The timeout fires only if no response has arrived yet.
+      /// The abort then makes ResponseCallback fail, and tickstop keeps that failure from being
+      /// reported again.
       /// </summary>
       private void tmr_Tick(object sender, EventArgs e)
       {
+          tmr.Stop();
           if (_stopTimer==false)
           {
               tickstop = true;
               _stopTimer = true;
-              tmr.Stop();
               request.Abort();
               if (OnConnectionTimeout != null) { OnConnectionTimeout(); }
 
@@ -152,14 +163,16 @@ namespace RALTAVIO.Controller
                 {
                     if (OnError != null)
                         OnError(new Exception("unexpected status code " + response.StatusCode));
+                    response.Close();
                     return;
                 }
                 WebHeaderCollection whc = response.Headers;
                 if (whc["Set-Cookie"] != null)
                 {
-                    // Several cookies are folded into one comma-joined header; only the last piece
-                    // is kept. A comma inside an Expires date would split that date.
-                    string[] cookie = whc["Set-Cookie"].Split(',');
+                    // Several cookies are folded into one comma-joined header; only the last one is
+                    // kept. A comma splits only where a new name=value follows, so the comma inside
+                    // an Expires date stays.
+                    string[] cookie = System.Text.RegularExpressions.Regex.Split(whc["Set-Cookie"], ",(?=[^;,]*=)");
                     if (cookie.Length >= 1)
                     {
                         Cookie = cookie[cookie.Length - 1];

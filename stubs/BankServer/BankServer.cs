@@ -201,7 +201,8 @@ namespace BankServer
         }
 
         /// <summary>
-        /// The session of the request's cookie; a new one, with Set-Cookie, on first contact.
+        /// The session of the request's cookie; a new one, with Set-Cookie, on first contact. The
+        /// cookie carries an Expires date, which holds a comma.
         /// </summary>
         private Session SessionOf(HttpListenerContext context, bool create)
         {
@@ -219,7 +220,7 @@ namespace BankServer
             if (create)
             {
                 Sessions[session.Id] = session;
-                context.Response.Headers["Set-Cookie"] = "JSESSIONID=" + session.Id + "; Path=/";
+                context.Response.Headers["Set-Cookie"] = "JSESSIONID=" + session.Id + "; Path=/; Expires=" + DateTime.UtcNow.AddDays(1).ToString("R", CultureInfo.InvariantCulture);
             }
             return session;
         }
