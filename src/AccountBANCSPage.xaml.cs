@@ -123,7 +123,7 @@ namespace RALTAVIO
 
             // The link's content is used as cdNumber, so the bound button content must be that
             // number.
-            string url = String.Format("/AccountBANCSDetailPage.xaml?cdNumber={0}&accountNumber={1}&nickName={2}", sd.Content, accountNumber, zhnick.Text);
+            string url = String.Format("/AccountBANCSDetailPage.xaml?cdNumber={0}&accountNumber={1}&nickName={2}", sd.Content, accountNumber, Uri.EscapeDataString(zhnick.Text));
             loaded = true;
             NavigationService.Navigate(new Uri(url, UriKind.Relative));
         }

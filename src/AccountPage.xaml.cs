@@ -132,14 +132,14 @@ namespace RALTAVIO
             if (clickedLink.Tag.ToString() == "170")
             {
                 // The template binds accountId to Content, accountType to Tag and accountNumber to
-                // TargetName, so these properties carry the account fields. The values are added
-                // to the query string without URL encoding.
-                string s = "/AccountBANCSPage.xaml?accountId=" + clickedLink.Content + "&accountType=" + clickedLink.Tag + "&accountNumber=" + clickedLink.TargetName+"&nickName="+nickName;
+                // TargetName, so these properties carry the account fields. The nickname is
+                // escaped for the query string.
+                string s = "/AccountBANCSPage.xaml?accountId=" + clickedLink.Content + "&accountType=" + clickedLink.Tag + "&accountNumber=" + clickedLink.TargetName+"&nickName="+Uri.EscapeDataString(nickName);
                 NavigationService.Navigate(new Uri(s, UriKind.Relative));
             }
             else
             {
-                string s = "/AccountDetailPage.xaml?accountId=" + clickedLink.Content + "&accountType=" + clickedLink.Tag + "&accountNumber=" + clickedLink.TargetName + "&nickName=" + nickName;
+                string s = "/AccountDetailPage.xaml?accountId=" + clickedLink.Content + "&accountType=" + clickedLink.Tag + "&accountNumber=" + clickedLink.TargetName + "&nickName=" + Uri.EscapeDataString(nickName);
                 NavigationService.Navigate(new Uri(s, UriKind.Relative));
             }
         }

@@ -157,7 +157,7 @@ namespace RALTAVIO
         {
             // HomePage calls this on load so earlier pages cannot be reached with Back.
             int count = RootFrame.BackStack.Count();
-            for (int i = 0; i <= count; i++)
+            for (int i = 0; i < count; i++)
             {
                 RootFrame.RemoveBackEntry();
             }

@@ -107,6 +107,7 @@ namespace RALTAVIO
             }
             else  // 用户选定OK, 退出登录  
             {
+                e.Cancel = true;
                 Logout();
             }
         }

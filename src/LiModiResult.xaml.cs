@@ -35,6 +35,7 @@ namespace RALTAVIO
         protected override void OnBackKeyPress(System.ComponentModel.CancelEventArgs e)
         {
             base.OnBackKeyPress(e);
+            e.Cancel = true;
             NavigationService.Navigate(new Uri("/HomePage.xaml", UriKind.RelativeOrAbsolute));
         }
     }

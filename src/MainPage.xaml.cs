@@ -141,10 +141,10 @@ namespace RALTAVIO
             {
                 VersionUpdate.time = 120;
                 VersionUpdate.SetUserAgent("WindowsPhone7|" + GetAppadress.sVersion + "|BOCMBC_V01.0W/BTWapView");
-                VersionUpdate.DoHttpWebRequest("");
-                // The flag is set only when a request was actually sent, so on days already
-                // checked it stays false.
+                // The flag is set only when a request is actually sent, so on days already
+                // checked it stays false. It is set before sending, so the reply clears it.
                 checkVersion = true;
+                VersionUpdate.DoHttpWebRequest("");
             }
             
         }
@@ -186,9 +186,9 @@ namespace RALTAVIO
                         mustupdate = xe.Element("app").Attribute("mustupdate").Value;
                         if (mustupdate.ToUpper() == "FALSE")
                         {
-                            // Dots are removed before numeric comparison, e.g. local "1.2.3"
-                            // becomes 123 and server "1.3.0" becomes 130, so the prompt appears.
-                            if (Double.Parse(version.Replace(".", "")) < Double.Parse(download_url.Replace(".", "")))
+                            // The versions are compared part by part, e.g. local "1.2.9" is
+                            // older than server "1.2.10", so the prompt appears.
+                            if (new Version(version) < new Version(download_url))
                             {
                                 // Display the message box.
                                 Guide.BeginShowMessageBox(
@@ -201,9 +201,9 @@ namespace RALTAVIO
                                     {
                                         int? returnValue = Guide.EndShowMessageBox(asyncResult);
 
-                                        // Button 1 is cancel. Any other result, including a null
-                                        // result, opens the store page.
-                                        if (returnValue == 1)
+                                        // Button 0 is download and opens the store page. Cancel,
+                                        // or a null result when the box is dismissed, does not.
+                                        if (returnValue != 0)
                                         {
                                             return;
                                         }
@@ -397,7 +397,7 @@ namespace RALTAVIO
                         }
                         // loginHint comes from the earlier LoginWP7 reply held in loginRe, so this
                         // step depends on that reply having been stored.
-                        NavigationService.Navigate(new Uri("/WelcomePage.xaml?loginDate=" + info.response[0].result.lastLogin + "&customerName=" + info.response[0].result.customerName + "&loginHint=" + loginRe.response[0].result.loginHint + "&segmentId=" + info.response[0].result.segmentId + "&loginError=" + info.response[0].result.loginErrorDate + "&gender=" + info.response[0].result.gender, UriKind.Relative));
+                        NavigationService.Navigate(new Uri("/WelcomePage.xaml?loginDate=" + info.response[0].result.lastLogin + "&customerName=" + Uri.EscapeDataString(info.response[0].result.customerName) + "&loginHint=" + loginRe.response[0].result.loginHint + "&segmentId=" + info.response[0].result.segmentId + "&loginError=" + info.response[0].result.loginErrorDate + "&gender=" + info.response[0].result.gender, UriKind.Relative));
                     }
                     else
                     {

@@ -221,7 +221,7 @@ namespace RALTAVIO
                         // The values are concatenated into the URI without escaping, so a name
                         // containing & or = would split into extra query parameters on the welcome
                         // page.
-                        NavigationService.Navigate(new Uri("/WelcomePage.xaml?loginDate=" + rjasa.response[0].result.lastLogin + "&customerName=" + rjasa.response[0].result.customerName + "&loginHint=" + loginHint + "&segmentId=" + rjasa.response[0].result.segmentId + "&loginError=" + rjasa.response[0].result.loginErrorDate + "&gender=" + rjasa.response[0].result.gender, UriKind.Relative));
+                        NavigationService.Navigate(new Uri("/WelcomePage.xaml?loginDate=" + rjasa.response[0].result.lastLogin + "&customerName=" + Uri.EscapeDataString(rjasa.response[0].result.customerName) + "&loginHint=" + loginHint + "&segmentId=" + rjasa.response[0].result.segmentId + "&loginError=" + rjasa.response[0].result.loginErrorDate + "&gender=" + rjasa.response[0].result.gender, UriKind.Relative));
                     }
                     else
                     {
@@ -394,6 +394,7 @@ namespace RALTAVIO
             }
             else
             {
+                e.Cancel = true;
                 webl.DoHttpWebRequest(RALTAVIO.Controller.jsonAnalysis.Serialize(logoutjs));
                 NavigationService.Navigate(new Uri("/MainPage.xaml", UriKind.Relative));
             }

@@ -97,6 +97,7 @@ namespace RALTAVIO
             {
                 // The navigation right after this does not wait for the logout reply, and
                 // OnReceive takes no action on it.
+                e.Cancel = true;
                 webH.DoHttpWebRequest(jsonAnalysis.Serialize(logoutjs));
                 NavigationService.Navigate(new Uri("/MainPage.xaml", UriKind.Relative));
             }

@@ -262,8 +262,8 @@ namespace RALTAVIO
                     modire = jsonAnalysis.Deserialize<RLimit>(str);
                     if (modire.response[0].error == null)
                     {
-                        // Throws if more than one row has serviceId "PB021"; if none does, the
-                        // page stays loading and no factor is requested.
+                        // Throws if more than one row has serviceId "PB021"; if none does, no
+                        // factor is requested and the loading cover is hidden.
                         RALTAVIO.Object.LimitModify.Result dateid = modire.response[0].result.SingleOrDefault(t => t.serviceId == "PB021");
                         if (dateid != null)
                         {
@@ -277,6 +277,10 @@ namespace RALTAVIO
                             // only after the limit loads.
                             GetSecurityFactor();
 
+                        }
+                        else
+                        {
+                            SetLoadVisible(false);
                         }
                     }
                     else
@@ -388,7 +392,7 @@ namespace RALTAVIO
         }
 
         /// <summary>
-        /// Checks run in order: empty, exactly "0", empty password, money format, then the maximum;
+        /// Checks run in order: empty, zero, empty password, money format, then the maximum;
         /// the first failure focuses its field and stops.
         /// </summary>
         private void btnSure_Click(object sender, EventArgs e)
@@ -403,8 +407,8 @@ namespace RALTAVIO
                 return;
             }
 
-            // Only the literal "0" is caught here; forms like "0.00" reach the format check.
-            if (sLimitValue == "0")
+            // Any form of zero, such as "0" or "0.00", is caught here.
+            if (Check.checkMoneyString(sLimitValue, "^0+(\\.0*)?$"))
             {
                 MessageBox.Show("交易限额不能设置为零，请重新输入！");
                 SetLimit.Focus();
@@ -425,9 +429,8 @@ namespace RALTAVIO
                 return;
             }
 
-            // sMaxValue is empty until the query succeeds, so Double.Parse throws if the user
-            // confirms earlier.
-            if (Double.Parse(sLimitValue) > Double.Parse(sMaxValue))
+            // sMaxValue is empty until the query succeeds; until then no new limit passes.
+            if (sMaxValue.Length == 0 || Double.Parse(sLimitValue) > Double.Parse(sMaxValue))
             {
                 MessageBox.Show("新的交易限额不能超过系统最大值，请重新输入！");
                 SetLimit.Focus();

@@ -356,9 +356,8 @@ namespace RALTAVIO
                     SetLoadVisible(false);
                     if (ioprlogin.response[0].error == null)
                     {
-                        // Values go into the query without escaping, so an "&" or "#" in any field
-                        // would break the parameters.
-                        NavigationService.Navigate(new Uri("/WelcomePage.xaml?loginDate=" + ioprlogin.response[0].result.lastLogin + "&customerName=" + ioprlogin.response[0].result.customerName + "&loginHint=" + loginHint + "&segmentId=" + ioprlogin.response[0].result.segmentId + "&loginError=" + ioprlogin.response[0].result.loginErrorDate + "&gender="+ioprlogin.response[0].result.gender, UriKind.Relative));
+                        // The customer name is free text, so it is escaped for the query.
+                        NavigationService.Navigate(new Uri("/WelcomePage.xaml?loginDate=" + ioprlogin.response[0].result.lastLogin + "&customerName=" + Uri.EscapeDataString(ioprlogin.response[0].result.customerName) + "&loginHint=" + loginHint + "&segmentId=" + ioprlogin.response[0].result.segmentId + "&loginError=" + ioprlogin.response[0].result.loginErrorDate + "&gender="+ioprlogin.response[0].result.gender, UriKind.Relative));
                     }
                     else
                     {
@@ -402,8 +401,8 @@ namespace RALTAVIO
         /// </summary>
         protected override void OnBackKeyPress(CancelEventArgs e)
         {
-            // The base handler runs first, but e.Cancel is set afterwards, so the user's choice
-            // still decides.
+            // The base handler runs first. The back navigation itself is always cancelled: Cancel
+            // stays here, OK signs out and opens the login page.
             base.OnBackKeyPress(e);
             String im = "";
             MessageBoxResult str = MessageBox.Show("用户名/密码强制修改没有完成，您即将退出手机银行，请确认！", im, MessageBoxButton.OKCancel);
@@ -414,6 +413,7 @@ namespace RALTAVIO
             else
             {
                 //退出后台
+                e.Cancel = true;
                 webl.DoHttpWebRequest(jsonAnalysis.Serialize(logoutjs));
                 NavigationService.Navigate(new Uri("/MainPage.xaml", UriKind.Relative));
             }

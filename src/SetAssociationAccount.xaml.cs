@@ -199,7 +199,7 @@ namespace RALTAVIO
         {
             #region 非空、正则验证
             //非空验证
-            if (SelectAccount.SelectedItem.ToString() == "")
+            if (SelectAccount.SelectedItem == null)
             {
                 MessageBox.Show("请输入转入账户！");
                 return;

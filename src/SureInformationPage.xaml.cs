@@ -12,8 +12,7 @@ namespace RALTAVIO
     public partial class SureInformationPage : PhoneApplicationPage
     {
         /// <summary>
-        /// One client serves all three calls; its URL is switched before each step, so the first
-        /// request (create conversation) goes to whatever URL is set at that moment.
+        /// One client serves all three calls; its URL is switched before each step.
         /// </summary>
         WebHttp webH = new WebHttp(GetAppadress.str+"PsnAccountQueryAccountDetail.do");
         string accountId="";
@@ -184,6 +183,7 @@ namespace RALTAVIO
             // Each tap starts a new conversation; the overlay disables the button so a second tap
             // cannot overlap a running chain.
             SCreatConversation requestdata = new SCreatConversation();
+            webH.mUrl = GetAppadress.str + "PSNCreatConversation.do";
             SetLoadVisible(true);//显示加载界面 
             webH.DoHttpWebRequest(jsonAnalysis.Serialize(requestdata));
         } 

@@ -296,7 +296,7 @@ namespace RALTAVIO
             ManagementData.Queryjyxq.request[0]._x0070_arams.startDate = start.ToString("yyyy/MM/dd");
 
             ManagementData.Queryjyxq.request[0]._x0070_arams.endDate = end.ToString("yyyy/MM/dd");
-            NavigationService.Navigate(new Uri("/TradeListPage.xaml?accountNumber=" + accountNumber + "&nickName=" + nickName, UriKind.Relative));
+            NavigationService.Navigate(new Uri("/TradeListPage.xaml?accountNumber=" + accountNumber + "&nickName=" + Uri.EscapeDataString(nickName), UriKind.Relative));
         }
 
         private void CcashRemit_SelectionChanged(object sender, SelectionChangedEventArgs e)

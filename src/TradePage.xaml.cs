@@ -129,7 +129,7 @@ namespace RALTAVIO
                 nickName = all.response[0].result.SingleOrDefault(t => t.accountId == clickedLink.Content.ToString()).nickName;
 
 
-            String urser = "/TradeDetailPage.xaml" + "?accountId=" + clickedLink.Content + "&accountType=" + clickedLink.Tag + "&accountNumber=" + clickedLink.TargetName + "&nickName=" + nickName;
+            String urser = "/TradeDetailPage.xaml" + "?accountId=" + clickedLink.Content + "&accountType=" + clickedLink.Tag + "&accountNumber=" + clickedLink.TargetName + "&nickName=" + Uri.EscapeDataString(nickName);
             // Sets the accountId on the shared transaction query so the detail page can reuse it
             // along with the query string.
             ManagementData.Queryjyxq.request[0]._x0070_arams.accountId = clickedLink.Content.ToString();

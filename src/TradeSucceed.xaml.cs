@@ -23,8 +23,8 @@ namespace RALTAVIO
 
         protected override void OnBackKeyPress(CancelEventArgs e)
         {
-            // The base handler is not called and e.Cancel stays false, so this navigation happens
-            // together with the normal back navigation.
+            // The back navigation is cancelled; the home page opens instead.
+            e.Cancel = true;
             NavigationService.Navigate(new Uri(RALTAVIO.Controller.ManagementData.homepageUrl, UriKind.Relative)); 
         }
 

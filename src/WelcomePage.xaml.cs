@@ -154,8 +154,8 @@ namespace RALTAVIO
         /// <param name="e"></param>
         protected override void OnBackKeyPress(System.ComponentModel.CancelEventArgs e)
         {
-            // The dialog is shown after the base handler, so the user's choice decides the final
-            // value of e.Cancel.
+            // The dialog is shown after the base handler. The back navigation itself is always
+            // cancelled: Cancel stays here, OK signs out and opens the login page.
             base.OnBackKeyPress(e);
             MessageBoxResult result = MessageBox.Show("您确定要退出星河掌上行？", "", MessageBoxButton.OKCancel);
 
@@ -166,6 +166,7 @@ namespace RALTAVIO
             else
             {
                 /*退出前先注销*/
+                e.Cancel = true;
                 webH.DoHttpWebRequest(jsonAnalysis.Serialize(logoutjs));
                 this.NavigationService.Navigate(new System.Uri("/MainPage.xaml", UriKind.Relative));
             }

@@ -50,6 +50,24 @@ namespace RALTAVIO.Tests
             }
         }
 
+        [Fact]
+        public void WithoutALimitRowTheCoverGoesAndConfirmIsRefused()
+        {
+            using (Phone phone = new Phone().Start())
+            {
+                phone.Customer("zhangsan01")["limits"][0]["serviceId"] = "PB099";
+                phone.Home();
+                phone.OpenItem("grsz", 0, "LimitSetup");
+                phone.OpenItem("listType", 0, "ReadLimit");
+                Assert.False(PhoneStandIn.PhoneHost.CanUse(phone.Host.Find("load")));
+                phone.Host.Type("SetLimit", "1000");
+                phone.Host.Type("dtkl", "123456");
+                phone.Host.Tap("确定");
+                Assert.Equal("新的交易限额不能超过系统最大值，请重新输入！", phone.LastMessage);
+                Assert.Equal("ReadLimit", phone.Page);
+            }
+        }
+
         [Theory]
         [InlineData("", "123456", "请输入新的交易限额！")]
         [InlineData("0", "123456", "交易限额不能设置为零，请重新输入！")]

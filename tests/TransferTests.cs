@@ -45,6 +45,10 @@ namespace RALTAVIO.Tests
                 Assert.Contains("{furInfo} (TextBlock): 房租&水电", phone.Host.Show());
                 Assert.Equal("49000.00", Balance(phone, "1001", "001"));
                 Assert.Equal("9000.00", Balance(phone, "1003", "001"));
+                lock (phone.ServerLog)
+                {
+                    Assert.Contains("PSNCreatConversation /BII/PSNCreatConversation.do", phone.ServerLog);
+                }
                 phone.Host.Tap("确定");
                 phone.WaitFor("HomePage");
             }

@@ -178,6 +178,7 @@ namespace BankServer
             JsonObject message = JsonNode.Parse(body).AsObject();
             JsonObject request = message["request"][0].AsObject();
             string method = (string)request["method"];
+            Log(method + " " + path);
             if (Hang.Contains(method))
             {
                 return;
