@@ -218,9 +218,7 @@ namespace RALTAVIO
                     SetLoadVisible(false);
                     if (rjasa.response[0].error == null)
                     {
-                        // The values are concatenated into the URI without escaping, so a name
-                        // containing & or = would split into extra query parameters on the welcome
-                        // page.
+                        // The customer name is free text, so it is escaped for the query.
                         NavigationService.Navigate(new Uri("/WelcomePage.xaml?loginDate=" + rjasa.response[0].result.lastLogin + "&customerName=" + Uri.EscapeDataString(rjasa.response[0].result.customerName) + "&loginHint=" + loginHint + "&segmentId=" + rjasa.response[0].result.segmentId + "&loginError=" + rjasa.response[0].result.loginErrorDate + "&gender=" + rjasa.response[0].result.gender, UriKind.Relative));
                     }
                     else
