@@ -60,7 +60,7 @@ namespace RALTAVIO
             if (!loaded)
             {
                 SAccountDetail dataJson = new SAccountDetail();
-                dataJson.request[0]._x0070_arams.accountId = accountId;
+                dataJson.request[0].@params.accountId = accountId;
                 this.SetLoadVisible(true);
                 webH.DoHttpWebRequest(jsonAnalysis.Serialize(dataJson));
             }

@@ -49,7 +49,7 @@ namespace RALTAVIO
             webH.OnConnectionTimeout += OnConnectionTimeout;
 
             SAccountDetail ss = new SAccountDetail();
-            ss.request[0]._x0070_arams.accountId = accountid;
+            ss.request[0].@params.accountId = accountid;
             SetLoadVisible(true);
             webH.DoHttpWebRequest(jsonAnalysis.Serialize(ss));
         }

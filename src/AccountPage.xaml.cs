@@ -26,7 +26,7 @@ namespace RALTAVIO
             webH.OnReceive += OnReceive;
             webH.OnConnectionTimeout += OnConnectionTimeout;
             RALTAVIO.Object.AllChinaBankAccount.SAllChinaBankAccount ss = new RALTAVIO.Object.AllChinaBankAccount.SAllChinaBankAccount();
-            RALTAVIO.Object.AllChinaBankAccount.AParams ssa = ss.request[0]._x0070_arams;
+            RALTAVIO.Object.AllChinaBankAccount.AParams ssa = ss.request[0].@params;
             // Only accounts of these seven type codes are asked for.
             List<string> l = new List<string>();
             l.Add("101");

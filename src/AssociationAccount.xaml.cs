@@ -37,7 +37,7 @@ namespace RALTAVIO
             SAllChinaBankAccount sAll = new SAllChinaBankAccount();
             // Only accounts of these four type codes are listed as candidates for linked-account
             // transfer.
-            sAll.request[0]._x0070_arams.accountType = new List<string>() { "119", "188", "101", "104" };
+            sAll.request[0].@params.accountType = new List<string>() { "119", "188", "101", "104" };
             // Shown before sending so the user sees loading until OnReceive or OnError hides it.
             SetLoadVisible(true);//显示加载页面
             webH.DoHttpWebRequest(jsonAnalysis.Serialize(sAll));

@@ -426,9 +426,9 @@ namespace RALTAVIO
         private void btnSure_Click(object sender, EventArgs e)
         {
             string password = EnCoder.UriEncoding(userpwd.Password);
-            loginjs.request[0]._x0070_arams.loginName = username.Text;
-            loginjs.request[0]._x0070_arams.password = password;
-            loginjs.request[0]._x0070_arams.validationChar = yanzhengma.Text.Trim();
+            loginjs.request[0].@params.loginName = username.Text;
+            loginjs.request[0].@params.password = password;
+            loginjs.request[0].@params.validationChar = yanzhengma.Text.Trim();
             if (username.Text == "")
             {
                 MessageBox.Show("请输入用户名！");

@@ -160,10 +160,10 @@ namespace RALTAVIO
 
                         // The token goes into the parameters alongside the encoded passwords; the
                         // server receives all three password fields, including the confirmation.
-                        imodiPA.request[0]._x0070_arams.oldPass = oldPassEncod;
-                        imodiPA.request[0]._x0070_arams.newPass = newPassEncod;
-                        imodiPA.request[0]._x0070_arams.newPass2 = newPass2Encod;
-                        imodiPA.request[0]._x0070_arams.token = tokenID;
+                        imodiPA.request[0].@params.oldPass = oldPassEncod;
+                        imodiPA.request[0].@params.newPass = newPassEncod;
+                        imodiPA.request[0].@params.newPass2 = newPass2Encod;
+                        imodiPA.request[0].@params.token = tokenID;
                         RALTAVIO.Controller.jsonAnalysis.Serialize(imodiPA);
                         webH.DoHttpWebRequest(RALTAVIO.Controller.jsonAnalysis.Serialize(imodiPA));
                     }

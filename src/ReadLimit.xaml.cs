@@ -166,7 +166,7 @@ namespace RALTAVIO
             SetLoadVisible(true);
             iFactor.request[0].conversationId = conversationID;
             // Fixed service id sent with the factor request.
-            iFactor.request[0]._x0070_arams.serviceId = "CB020";
+            iFactor.request[0].@params.serviceId = "CB020";
             string sr = jsonAnalysis.Serialize(iFactor);
             webg.DoHttpWebRequest(jsonAnalysis.Serialize(iFactor));
         }
@@ -235,9 +235,9 @@ namespace RALTAVIO
                         limimo.request[0].conversationId = conversationID;
                         // Service id and amount joined by an underscore, e.g. 3000 becomes
                         // "PB021_3000"; the confirm request uses the same format.
-                        limimo.request[0]._x0070_arams.psnLimit = "PB021_" + SetLimit.Text.Trim().ToString();
-                        limimo.request[0]._x0070_arams.token = tokenID;
-                        limimo.request[0]._x0070_arams.Otp = dtkl.Password.Trim().ToString();
+                        limimo.request[0].@params.psnLimit = "PB021_" + SetLimit.Text.Trim().ToString();
+                        limimo.request[0].@params.token = tokenID;
+                        limimo.request[0].@params.Otp = dtkl.Password.Trim().ToString();
                         string ilim = jsonAnalysis.Serialize(limimo);
                         webp.DoHttpWebRequest(jsonAnalysis.Serialize(limimo));
                     }
@@ -438,8 +438,8 @@ namespace RALTAVIO
             }
 
             iConfirm.request[0].conversationId = conversationID;
-            iConfirm.request[0]._x0070_arams.psnLimit = "PB021_" + SetLimit.Text.Trim().ToString();
-            iConfirm.request[0]._x0070_arams._combinId = FactorID;
+            iConfirm.request[0].@params.psnLimit = "PB021_" + SetLimit.Text.Trim().ToString();
+            iConfirm.request[0].@params._combinId = FactorID;
             jsonAnalysis.Serialize(iConfirm);
             // The loading cover also disables the confirm button, so a second tap cannot send a
             // second request.

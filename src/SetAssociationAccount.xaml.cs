@@ -24,7 +24,7 @@ namespace RALTAVIO
             webH.OnReceive += OnReceive;
             webH.OnConnectionTimeout += OnConnectionTimeout;
             // A new SLinkTransferSubmit is created each time this page is constructed. Every
-            // handler below writes into ManagementData.Submit.request[0]._x0070_arams, so the
+            // handler below writes into ManagementData.Submit.request[0].@params, so the
             // transfer values live there rather than on this page.
             RALTAVIO.Controller.ManagementData.Submit = new SLinkTransferSubmit();
             this.loaded = false;
@@ -108,7 +108,7 @@ namespace RALTAVIO
                 #endregion
                 // The source account comes from the query string and is fixed for the whole
                 // transfer.
-                RALTAVIO.Controller.ManagementData.Submit.request[0]._x0070_arams.fromAccountId = accountId;
+                RALTAVIO.Controller.ManagementData.Submit.request[0].@params.fromAccountId = accountId;
                 //获取账户详情
                 foreach (var i in RALTAVIO.Controller.ManagementData.zhglzz.response[0].result.Where(t => t.accountId != accountId))
                 {
@@ -167,7 +167,7 @@ namespace RALTAVIO
                     SetLoadVisible(true);
                     RALTAVIO.Object.AllChinaBankAccount.SAccountDetail ad = new RALTAVIO.Object.AllChinaBankAccount.SAccountDetail();
                     //公共上送请求实体的方法
-                    ad.request[0]._x0070_arams.accountId = accountId;
+                    ad.request[0].@params.accountId = accountId;
                     webH.DoHttpWebRequest(RALTAVIO.Controller.jsonAnalysis.Serialize(ad));
                 }
                 else
@@ -217,20 +217,20 @@ namespace RALTAVIO
                 return;
             }
             //各币种不为日元时：整数位15位、小数位2位，整数位无0开头
-            if (!RALTAVIO.Controller.Check.checkMoneyString(this.money.Text, RALTAVIO.Controller.Check.canInputZeroMoney) && RALTAVIO.Controller.ManagementData.Submit.request[0]._x0070_arams.currency != "027")
+            if (!RALTAVIO.Controller.Check.checkMoneyString(this.money.Text, RALTAVIO.Controller.Check.canInputZeroMoney) && RALTAVIO.Controller.ManagementData.Submit.request[0].@params.currency != "027")
             {
                 MessageBox.Show("您输入的金额格式不正确,请重新输入！");
 
                 return;
             }
-            if (!RALTAVIO.Controller.Check.checkMoneyString(this.money.Text,RALTAVIO.Controller.Check.japanAmountRegEx) && RALTAVIO.Controller.ManagementData.Submit.request[0]._x0070_arams.currency == "027")
+            if (!RALTAVIO.Controller.Check.checkMoneyString(this.money.Text,RALTAVIO.Controller.Check.japanAmountRegEx) && RALTAVIO.Controller.ManagementData.Submit.request[0].@params.currency == "027")
             {
                 MessageBox.Show("您输入的金额格式不正确,请重新输入！");
                 return;
             }
             #endregion
             // The note is copied only here, so it reaches Submit only when the user confirms.
-            RALTAVIO.Controller.ManagementData.Submit.request[0]._x0070_arams.remark=furInfo.Text;
+            RALTAVIO.Controller.ManagementData.Submit.request[0].@params.remark=furInfo.Text;
             ApplicationBar.IsVisible = false;
             // Only accountId goes in the query string. The confirm page reads all other transfer
             // values from ManagementData.Submit.
@@ -354,8 +354,8 @@ namespace RALTAVIO
                     // detail reply arrives.
                     string s1 = cs.SingleOrDefault(t => t.content == CcurrencyCode.SelectedItem.ToString()).currencyCode;
                     string s2 = cs.SingleOrDefault(t => t.content == CcurrencyCode.SelectedItem.ToString()).cashRemit;
-                    RALTAVIO.Controller.ManagementData.Submit.request[0]._x0070_arams.currency = s1;
-                    RALTAVIO.Controller.ManagementData.Submit.request[0]._x0070_arams.cashRemit = s2;
+                    RALTAVIO.Controller.ManagementData.Submit.request[0].@params.currency = s1;
+                    RALTAVIO.Controller.ManagementData.Submit.request[0].@params.cashRemit = s2;
                     // Clearing the amount makes the user re-enter it under the rules of the new
                     // currency.
                     money.Text = "";
@@ -388,7 +388,7 @@ namespace RALTAVIO
             {
                 // The cast to SelectList assumes the picker is bound to s. If there is no
                 // selection, the cast yields null and this line throws.
-                RALTAVIO.Controller.ManagementData.Submit.request[0]._x0070_arams.toAccountId = (this.SelectAccount.SelectedItem as SelectList).accountId;
+                RALTAVIO.Controller.ManagementData.Submit.request[0].@params.toAccountId = (this.SelectAccount.SelectedItem as SelectList).accountId;
             }
         }
 
@@ -397,7 +397,7 @@ namespace RALTAVIO
             string limit = this.money.Text.Trim().ToString();
             // For currency 027, any decimal point is removed by dropping the last character. For
             // example, "12." becomes "12".
-            if (RALTAVIO.Controller.ManagementData.Submit.request[0]._x0070_arams.currency == "027")
+            if (RALTAVIO.Controller.ManagementData.Submit.request[0].@params.currency == "027")
             {
                 if (limit.IndexOf(".") >= 0)
                 {
@@ -421,7 +421,7 @@ namespace RALTAVIO
             }
             // This stores limit, read before any trimming. Setting Text above raises TextChanged
             // again, and that second call stores the trimmed value.
-            RALTAVIO.Controller.ManagementData.Submit.request[0]._x0070_arams.amount = limit;
+            RALTAVIO.Controller.ManagementData.Submit.request[0].@params.amount = limit;
         }
         #endregion
 

@@ -35,11 +35,11 @@ namespace RALTAVIO
             if (this.NavigationContext.QueryString.Keys.Contains("accountId")) {
                 accountId = this.NavigationContext.QueryString["accountId"].ToString();
             }
-            zzje.Text = ManagementData.Submit.request[0]._x0070_arams.Amount;
-            bzxx.Text = ManagementData.Submit.request[0]._x0070_arams.remark;
-            bz.Text = ManagementData.changeCurrency.SingleOrDefault(t => t.code == ManagementData.Submit.request[0]._x0070_arams.currency).name;
-            chbz.Text = ManagementData.changeCashRemit.SingleOrDefault(t => t.code == ManagementData.Submit.request[0]._x0070_arams.cashRemit).name;
-            zrzf.Text = xinhao( ManagementData.zhglzz.response[0].result.SingleOrDefault(t => t.accountId == ManagementData.Submit.request[0]._x0070_arams.toAccountId).accountNumber);
+            zzje.Text = ManagementData.Submit.request[0].@params.Amount;
+            bzxx.Text = ManagementData.Submit.request[0].@params.remark;
+            bz.Text = ManagementData.changeCurrency.SingleOrDefault(t => t.code == ManagementData.Submit.request[0].@params.currency).name;
+            chbz.Text = ManagementData.changeCashRemit.SingleOrDefault(t => t.code == ManagementData.Submit.request[0].@params.cashRemit).name;
+            zrzf.Text = xinhao( ManagementData.zhglzz.response[0].result.SingleOrDefault(t => t.accountId == ManagementData.Submit.request[0].@params.toAccountId).accountNumber);
             zczf.Text = xinhao( ManagementData.zhglzz.response[0].result.SingleOrDefault(t => t.accountId == accountId).accountNumber);
         }
 
@@ -123,7 +123,7 @@ namespace RALTAVIO
                     RGetTokenId receivePack = jsonAnalysis.Deserialize<RGetTokenId>(str);
                     if (receivePack.response[0].error == null)
                     {
-                        ManagementData.Submit.request[0]._x0070_arams.token = receivePack.response[0].result;
+                        ManagementData.Submit.request[0].@params.token = receivePack.response[0].result;
                         webH.mUrl = GetAppadress.str + "PsnTransLinkTransferSubmit.do";
                         // The submit must carry the conversation the token was issued under.
                         ManagementData.Submit.request[0].conversationId = conversationId;

@@ -104,7 +104,7 @@ namespace RALTAVIO
                         TimeSpan ts = new TimeSpan(7, 0, 0, 0);
                         start.Value = end.Value - (ts);
 
-                        sa.request[0]._x0070_arams.accountId = ManagementData.Queryjyxq.request[0]._x0070_arams.accountId;
+                        sa.request[0].@params.accountId = ManagementData.Queryjyxq.request[0].@params.accountId;
 
                         // For account types 150 and 152 no detail request is sent, so the currency
                         // and cash/remit pickers stay hidden. In that case the query keeps
@@ -212,7 +212,7 @@ namespace RALTAVIO
                 if (CcurrencyCode.SelectedItem.ToString() == "人民币元")
                 {
                     CcashRemit.Visibility = Visibility.Collapsed;
-                    ManagementData.Queryjyxq.request[0]._x0070_arams.cashRemit = "00";
+                    ManagementData.Queryjyxq.request[0].@params.cashRemit = "00";
                 }
                 else
                 {
@@ -221,7 +221,7 @@ namespace RALTAVIO
 
                 if (ManagementData.changeCurrency.SingleOrDefault<Currency>(t => t.name == CcurrencyCode.SelectedItem.ToString()) != null)
                 {
-                    ManagementData.Queryjyxq.request[0]._x0070_arams.currency = ManagementData.changeCurrency.SingleOrDefault<Currency>(t => t.name == CcurrencyCode.SelectedItem.ToString()).code;
+                    ManagementData.Queryjyxq.request[0].@params.currency = ManagementData.changeCurrency.SingleOrDefault<Currency>(t => t.name == CcurrencyCode.SelectedItem.ToString()).code;
                 }
 
             }
@@ -293,9 +293,9 @@ namespace RALTAVIO
 
             // The chosen dates are written into the shared query object that TradeListPage reads.
             // The account number and nickname travel in the URL.
-            ManagementData.Queryjyxq.request[0]._x0070_arams.startDate = start.ToString("yyyy/MM/dd");
+            ManagementData.Queryjyxq.request[0].@params.startDate = start.ToString("yyyy/MM/dd");
 
-            ManagementData.Queryjyxq.request[0]._x0070_arams.endDate = end.ToString("yyyy/MM/dd");
+            ManagementData.Queryjyxq.request[0].@params.endDate = end.ToString("yyyy/MM/dd");
             NavigationService.Navigate(new Uri("/TradeListPage.xaml?accountNumber=" + accountNumber + "&nickName=" + Uri.EscapeDataString(nickName), UriKind.Relative));
         }
 
@@ -316,7 +316,7 @@ namespace RALTAVIO
                     default:
                         break;
                 }
-                ManagementData.Queryjyxq.request[0]._x0070_arams.cashRemit = CcashRemitCodeValue;
+                ManagementData.Queryjyxq.request[0].@params.cashRemit = CcashRemitCodeValue;
             }
         }
         string CcurrencyCodeValue = "001";

@@ -38,7 +38,7 @@ namespace RALTAVIO
         private void PhoneApplicationPage_Loaded(object sender, RoutedEventArgs e)
         {
             //将初始值赋为0
-            RALTAVIO.Controller.ManagementData.Queryjyxq.request[0]._x0070_arams.currentIndex = 0;
+            RALTAVIO.Controller.ManagementData.Queryjyxq.request[0].@params.currentIndex = 0;
             if (NavigationContext.QueryString.Keys.Contains("accountNumber"))
             {
                 zh.Text = NavigationContext.QueryString["accountNumber"].ToString();
@@ -125,7 +125,7 @@ namespace RALTAVIO
                             }
                             // Button state is set here only for the first page; Back_Click and
                             // Next_Click keep it up to date for later pages.
-                            if (RALTAVIO.Controller.ManagementData.Queryjyxq.request[0]._x0070_arams.currentIndex == 0)
+                            if (RALTAVIO.Controller.ManagementData.Queryjyxq.request[0].@params.currentIndex == 0)
                             {
                                 btnTtatus();
                             }
@@ -185,7 +185,7 @@ namespace RALTAVIO
         {
             CurrentNumber--;
             // currentIndex is a record offset, so page n starts at n * 10.
-            RALTAVIO.Controller.ManagementData.Queryjyxq.request[0]._x0070_arams.currentIndex = CurrentNumber * 10;
+            RALTAVIO.Controller.ManagementData.Queryjyxq.request[0].@params.currentIndex = CurrentNumber * 10;
 
             if (CurrentNumber == 0)
             {
@@ -202,7 +202,7 @@ namespace RALTAVIO
         private void Next_Click(object sender, EventArgs e)
         {
             CurrentNumber++;
-            RALTAVIO.Controller.ManagementData.Queryjyxq.request[0]._x0070_arams.currentIndex = CurrentNumber * 10;
+            RALTAVIO.Controller.ManagementData.Queryjyxq.request[0].@params.currentIndex = CurrentNumber * 10;
             // Next is disabled on reaching the last page index worked out from recordNumber.
             if (CurrentNumber == Number)
             {

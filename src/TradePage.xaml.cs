@@ -36,7 +36,7 @@ namespace RALTAVIO
             webH.OnConnectionTimeout += new WebHttp.ConnectionTimeout(OnConnectionTimeout);
             //需要发送
             SAllChinaBankAccount all = new SAllChinaBankAccount();
-            AParams aparams = all.request[0]._x0070_arams;
+            AParams aparams = all.request[0].@params;
             List<string> myList = new List<string>();//账户列表
             // Account type codes sent to the server; only accounts of these types come back for
             // listing.
@@ -132,7 +132,7 @@ namespace RALTAVIO
             String urser = "/TradeDetailPage.xaml" + "?accountId=" + clickedLink.Content + "&accountType=" + clickedLink.Tag + "&accountNumber=" + clickedLink.TargetName + "&nickName=" + Uri.EscapeDataString(nickName);
             // Sets the accountId on the shared transaction query so the detail page can reuse it
             // along with the query string.
-            ManagementData.Queryjyxq.request[0]._x0070_arams.accountId = clickedLink.Content.ToString();
+            ManagementData.Queryjyxq.request[0].@params.accountId = clickedLink.Content.ToString();
             this.NavigationService.Navigate(new System.Uri(urser, UriKind.Relative));
         }
 

@@ -101,7 +101,7 @@ namespace RALTAVIO.Tests
                 Assert.Equal(cookie, WebHttp.Cookie);
                 Assert.Equal("/HomePage.xaml", ManagementData.homepageUrl);
                 Assert.Equal("1", ManagementData.segmentId);
-                Assert.Equal("1001", ManagementData.Queryjyxq.request[0]._x0070_arams.accountId);
+                Assert.Equal("1001", ManagementData.Queryjyxq.request[0].@params.accountId);
                 Assert.Equal("SureInformationPage", phone.Page);
                 Assert.Equal("100.00", phone.Text("zzje"));
                 Assert.Equal("4563******4567", phone.Text("zrzf"));

@@ -13,7 +13,7 @@ namespace RALTAVIO.Object.AllChinaBankAccount
         //报文头
         public Header header = new Header();
         /// <summary>
-        /// Adds one ARequest, so request[0] and its _x0070_arams can be used at once, as
+        /// Adds one ARequest, so request[0] and its @params can be used at once, as
         /// AccountPage does.
         /// </summary>
         public SAllChinaBankAccount()
@@ -32,7 +32,7 @@ namespace RALTAVIO.Object.AllChinaBankAccount
         //序号
         public String id = "2";
         //上送参数
-        public AParams _x0070_arams = new AParams() { };
+        public AParams @params = new AParams() { };
     }
     /// <summary>
     /// 上送参数

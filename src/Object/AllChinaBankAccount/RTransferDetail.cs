@@ -27,7 +27,7 @@ namespace RALTAVIO.Object.AllChinaBankAccount
         public String method = "PsnAccountQueryAccountDetail";
 
         public String id = "2";
-        public Params _x0070_arams = new Params();
+        public Params @params = new Params();
     }
     public class Params
     {

@@ -26,7 +26,7 @@ namespace RALTAVIO.Object.AllChinaBankAccount
         /// <summary>
         /// Never assigned, so this request always has no params.
         /// </summary>
-        public CParams _x0070_arams;
+        public CParams @params;
         public CRequest()
         {
 

@@ -23,10 +23,9 @@ namespace RALTAVIO.Object.AllChinaBankAccount
     public class SGRequest
     {
         /// <summary>
-        /// _x0070_arams stands for "params" and stays null, so the token request carries no
-        /// parameters beyond conversationId.
+        /// @params stays null, so the token request carries no parameters beyond conversationId.
         /// </summary>
-        public Params _x0070_arams = null;
+        public Params @params = null;
         public string conversationId { get; set; }
         public string method = "PSNGetTokenId";
         public string id = "1";

@@ -24,7 +24,7 @@ namespace RALTAVIO.Object.AllChinaBankAccount
         /// <summary>
         /// Created eagerly so the pages that fill the transfer can set fields without a null check.
         /// </summary>
-        public SLParams _x0070_arams = new SLParams();
+        public SLParams @params = new SLParams();
     }
     public class SLParams
     {

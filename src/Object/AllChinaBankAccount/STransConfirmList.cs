@@ -42,7 +42,7 @@ namespace RALTAVIO.Object.AllChinaBankAccount
         /// Starts null, unlike the params of STransferQueryAccountDetail's TDRequest. A TCParams must be assigned
         /// before any of its fields can be set.
         /// </summary>
-        public TCParams _x0070_arams;
+        public TCParams @params;
     }
     /// <summary>
     /// Every field is a string, amounts and rates included. Decimal places and number formats are

@@ -38,7 +38,7 @@ namespace RALTAVIO.Object.AllChinaBankAccount
 
         public string id = "18";
 
-        public STParams _x0070_arams = new STParams();
+        public STParams @params = new STParams();
     }
 
     public class STParams

@@ -16,7 +16,7 @@ namespace RALTAVIO.Object.AllChinaBankAccount
     {
         /// <summary>
         /// TDrequest always starts with one TDRequest whose params object already exists, so
-        /// TDrequest[0]._x0070_arams can be filled directly.
+        /// TDrequest[0].@params can be filled directly.
         /// </summary>
         public STransferQueryAccountDetail()
         {
@@ -38,8 +38,8 @@ namespace RALTAVIO.Object.AllChinaBankAccount
         public string id = "1";
         /// conversationId
         public string conversationId { get; set; }
-        /// _x0070_arams
-        public STDParams _x0070_arams = new STDParams();
+        /// params
+        public STDParams @params = new STDParams();
     }
     public class STDParams
     {

@@ -31,7 +31,7 @@ namespace RALTAVIO.Object.AllChinaBankAccount
         /// <summary>
         /// This is never given a value here, so it stays null unless a caller assigns it.
         /// </summary>
-        public SsParams _x0070_arams;
+        public SsParams @params;
     }
     /// <summary>
     /// 上送参数

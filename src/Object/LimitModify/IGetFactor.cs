@@ -43,7 +43,7 @@ namespace RALTAVIO.Object.LimitModify
         public string id = "1";
 
         /// params
-        public GParams _x0070_arams = new GParams();
+        public GParams @params = new GParams();
 
     }
     /// <summary>

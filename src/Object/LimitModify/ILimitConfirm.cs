@@ -22,10 +22,10 @@ namespace RALTAVIO.Object.LimitModify
         public String method = "PsnSVRLimitConfirm";
         public String id = "5";
         /// <summary>
-        /// The field name "_x0070_arams" decodes to "params" in the serialized JSON, which is a C#
+        /// The field @params is written as "params" in the serialized JSON; params alone is a C#
         /// keyword.
         /// </summary>
-        public ICParams _x0070_arams = new ICParams();
+        public ICParams @params = new ICParams();
         private String _conversationId;
         public String conversationId
         {

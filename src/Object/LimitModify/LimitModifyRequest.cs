@@ -38,7 +38,7 @@ namespace RALTAVIO.Object.LimitModify
         //序号
         public string id = "4";
         //上送参数
-        public TParams _x0070_arams = new TParams() { };
+        public TParams @params = new TParams() { };
     }
     /// <summary>
     /// 上送参数

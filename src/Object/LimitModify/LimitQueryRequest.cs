@@ -35,7 +35,7 @@ namespace RALTAVIO.Object.LimitModify
         //序号
         public string id = "6";
         //上送参数
-        public Params _x0070_arams;
+        public Params @params;
     }
     /// <summary>
     /// 上送参数

@@ -22,10 +22,9 @@ namespace RALTAVIO.Object.login
         public string method = "LoginWP7";
         public string id = "1";
         /// <summary>
-        /// The field name _x0070_arams stands for "params", which is a C# keyword. The serializer
-        /// is expected to write the encoded name.
+        /// The field @params is written as "params"; params alone is a C# keyword.
         /// </summary>
-        public Params _x0070_arams = new Params();
+        public Params @params = new Params();
     }
 
     public class Params

@@ -16,7 +16,7 @@ namespace RALTAVIO.Object.Login
         /// request
         public List<RequestIP> request = new List<RequestIP>();
         /// <summary>
-        /// The request list always starts with exactly one entry. Its id is unset and _x0070_arams
+        /// The request list always starts with exactly one entry. Its id is unset and @params
         /// is null.
         /// </summary>
         public IPsnCommonQueryOprLoginInfo()
@@ -35,7 +35,7 @@ namespace RALTAVIO.Object.Login
         /// method
         public string method = "PsnCommonQueryOprLoginInfo";
         /// params
-        public Params _x0070_arams;
+        public Params @params;
     }
     public class Params { }
 }

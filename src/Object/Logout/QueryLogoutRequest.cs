@@ -31,7 +31,7 @@ namespace RALTAVIO.Object.Logout
         //序号
         public string id = "3";
         //上送参数
-        public Params _x0070_arams ;
+        public Params @params ;
     }
     /// <summary>
     /// 上送参数

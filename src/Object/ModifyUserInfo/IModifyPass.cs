@@ -26,9 +26,9 @@ namespace RALTAVIO.Object.ModifyUserInfo
         }
         public string method = "PsnSVRPasswordSetingWP7";
         /// <summary>
-        /// The member name _x0070_arams is written to the JSON as "params".
+        /// The member name @params is written to the JSON as "params".
         /// </summary>
-        public MpParams _x0070_arams = new MpParams();
+        public MpParams @params = new MpParams();
         /// <summary>
         /// Fixed method name and id sent with every password change.
         /// </summary>
