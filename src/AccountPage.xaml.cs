@@ -39,8 +39,6 @@ namespace RALTAVIO
             ssa.accountType = l;
             SetLoadVisible(true);
 
-            // The serialized result here is discarded. Only the next line sends a request.
-            RALTAVIO.Controller.jsonAnalysis.Serialize(ss);
             webH.DoHttpWebRequest(RALTAVIO.Controller.jsonAnalysis.Serialize(ss));
 
         }

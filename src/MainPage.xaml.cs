@@ -369,7 +369,6 @@ namespace RALTAVIO
                             webH.mUrl = GetAppadress.str + "PsnCommonQueryOprLoginInfo.do";
                             RALTAVIO.Object.Login.IPsnCommonQueryOprLoginInfo cc = new RALTAVIO.Object.Login.IPsnCommonQueryOprLoginInfo();
                             cc.request[0].id = loginRe.response[0].id;
-                            jsonAnalysis.Serialize(cc);
                             webH.DoHttpWebRequest(jsonAnalysis.Serialize(cc));
                             //客户登录正常，加载个人欢迎页面
                         }
@@ -384,8 +383,7 @@ namespace RALTAVIO
                 }
                 if (str.IndexOf("\"method\":\"PsnCommonQueryOprLoginInfo\"") >= 0)
                 {
-                    var info = new RALTAVIO.Object.Login.RIPsnCommonQueryOprLoginInfo();
-                    info = jsonAnalysis.Deserialize<RALTAVIO.Object.Login.RIPsnCommonQueryOprLoginInfo>(str);
+                    var info = jsonAnalysis.Deserialize<RALTAVIO.Object.Login.RIPsnCommonQueryOprLoginInfo>(str);
                     SetLoadVisible(false);
                     if (info.response[0].error == null)
                     {
@@ -456,7 +454,6 @@ namespace RALTAVIO
                 return;
             }
             SetLoadVisible(true);
-            string ss = jsonAnalysis.Serialize(loginjs);
             webH.mUrl = GetAppadress.str + "LoginWP7.do";
             webH.DoHttpWebRequest(jsonAnalysis.Serialize(loginjs));
         }

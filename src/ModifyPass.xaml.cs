@@ -164,7 +164,6 @@ namespace RALTAVIO
                         imodiPA.request[0].@params.newPass = newPassEncod;
                         imodiPA.request[0].@params.newPass2 = newPass2Encod;
                         imodiPA.request[0].@params.token = tokenID;
-                        RALTAVIO.Controller.jsonAnalysis.Serialize(imodiPA);
                         webH.DoHttpWebRequest(RALTAVIO.Controller.jsonAnalysis.Serialize(imodiPA));
                     }
                     else
@@ -191,7 +190,6 @@ namespace RALTAVIO
                         // ID comes from the navigation query string and stays empty when the
                         // caller did not pass it.
                         jsad.request[0].id = ID;
-                        RALTAVIO.Controller.jsonAnalysis.Serialize(jsad);
                         webe.DoHttpWebRequest(RALTAVIO.Controller.jsonAnalysis.Serialize(jsad));
                     }
                     else
@@ -212,8 +210,7 @@ namespace RALTAVIO
                 if (str.IndexOf("\"method\":\"PsnCommonQueryOprLoginInfo\"") >= 0)
                 {
 
-                    RALTAVIO.Object.Login.RIPsnCommonQueryOprLoginInfo rjasa = new RALTAVIO.Object.Login.RIPsnCommonQueryOprLoginInfo();
-                    rjasa = RALTAVIO.Controller.jsonAnalysis.Deserialize<RALTAVIO.Object.Login.RIPsnCommonQueryOprLoginInfo>(str);
+                    RALTAVIO.Object.Login.RIPsnCommonQueryOprLoginInfo rjasa = RALTAVIO.Controller.jsonAnalysis.Deserialize<RALTAVIO.Object.Login.RIPsnCommonQueryOprLoginInfo>(str);
 
                     SetLoadVisible(false);
                     if (rjasa.response[0].error == null)

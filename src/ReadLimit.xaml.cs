@@ -146,7 +146,6 @@ namespace RALTAVIO
         {
 
             SetLoadVisible(true);
-            string sr = jsonAnalysis.Serialize(sconversation);
             webq.DoHttpWebRequest(jsonAnalysis.Serialize(sconversation));
         }
 
@@ -157,7 +156,6 @@ namespace RALTAVIO
         private void GetTokenID()
         {
             stoken.request[0].conversationId = conversationID;
-            string sr = jsonAnalysis.Serialize(stoken);
             webt.DoHttpWebRequest(jsonAnalysis.Serialize(stoken));
         }
 
@@ -167,7 +165,6 @@ namespace RALTAVIO
             iFactor.request[0].conversationId = conversationID;
             // Fixed service id sent with the factor request.
             iFactor.request[0].@params.serviceId = "CB020";
-            string sr = jsonAnalysis.Serialize(iFactor);
             webg.DoHttpWebRequest(jsonAnalysis.Serialize(iFactor));
         }
 
@@ -208,7 +205,6 @@ namespace RALTAVIO
                     {
                         conversationID = rconversation.response[0].result;
                         modijs.request[0].conversationId = conversationID;
-                        string ssss=jsonAnalysis.Serialize(modijs);
                         webH.DoHttpWebRequest(jsonAnalysis.Serialize(modijs));
                     }
                     else
@@ -238,7 +234,6 @@ namespace RALTAVIO
                         limimo.request[0].@params.psnLimit = "PB021_" + SetLimit.Text.Trim().ToString();
                         limimo.request[0].@params.token = tokenID;
                         limimo.request[0].@params.Otp = dtkl.Password.Trim().ToString();
-                        string ilim = jsonAnalysis.Serialize(limimo);
                         webp.DoHttpWebRequest(jsonAnalysis.Serialize(limimo));
                     }
                     else
@@ -440,7 +435,6 @@ namespace RALTAVIO
             iConfirm.request[0].conversationId = conversationID;
             iConfirm.request[0].@params.psnLimit = "PB021_" + SetLimit.Text.Trim().ToString();
             iConfirm.request[0].@params._combinId = FactorID;
-            jsonAnalysis.Serialize(iConfirm);
             // The loading cover also disables the confirm button, so a second tap cannot send a
             // second request.
             SetLoadVisible(true);

@@ -221,9 +221,6 @@ namespace RALTAVIO
             modijs.request[0].@params.newPass = newPass;//新密码
             modijs.request[0].@params.newPass2 = newPass2;//确认密码
 
-
-            // The result of this call is thrown away; the request below serializes again.
-            jsonAnalysis.Serialize(modijs);
             SetLoadVisible(true);
             webH.DoHttpWebRequest(jsonAnalysis.Serialize(modijs));
         }
@@ -232,8 +229,6 @@ namespace RALTAVIO
         /// </summary>
         private void GetConversationId()
         {
-            // The result of this call is thrown away.
-            jsonAnalysis.Serialize(sconversation);
             //网络通信相应的调用
             webq.DoHttpWebRequest(jsonAnalysis.Serialize(sconversation));
         
@@ -329,7 +324,6 @@ namespace RALTAVIO
                         // from the query string; its reply leads to the welcome page.
                         IPsnCommonQueryOprLoginInfo iOprLogin = new IPsnCommonQueryOprLoginInfo();
                         iOprLogin.request[0].id = ID;
-                        jsonAnalysis.Serialize(iOprLogin);
                         webe.DoHttpWebRequest(jsonAnalysis.Serialize(iOprLogin));
                     }
                     else
@@ -351,8 +345,7 @@ namespace RALTAVIO
                 }
                 if (str.IndexOf("\"method\":\"PsnCommonQueryOprLoginInfo\"") >= 0)
                 {
-                    RIPsnCommonQueryOprLoginInfo ioprlogin = new RIPsnCommonQueryOprLoginInfo();
-                    ioprlogin = jsonAnalysis.Deserialize<RIPsnCommonQueryOprLoginInfo>(str);
+                    RIPsnCommonQueryOprLoginInfo ioprlogin = jsonAnalysis.Deserialize<RIPsnCommonQueryOprLoginInfo>(str);
                     SetLoadVisible(false);
                     if (ioprlogin.response[0].error == null)
                     {
@@ -404,8 +397,7 @@ namespace RALTAVIO
             // The base handler runs first. The back navigation itself is always cancelled: Cancel
             // stays here, OK signs out and opens the login page.
             base.OnBackKeyPress(e);
-            String im = "";
-            MessageBoxResult str = MessageBox.Show("用户名/密码强制修改没有完成，您即将退出手机银行，请确认！", im, MessageBoxButton.OKCancel);
+            MessageBoxResult str = MessageBox.Show("用户名/密码强制修改没有完成，您即将退出手机银行，请确认！", "", MessageBoxButton.OKCancel);
             if (str != MessageBoxResult.OK)
             {
                 e.Cancel = true;

@@ -54,8 +54,7 @@ namespace RALTAVIO
             // Keeps the first and last four characters, e.g. 6217000012345678 becomes
             // 6217******5678. Values shorter than four characters throw; lengths four to seven
             // repeat or overlap digits.
-            value = value.ToString().Substring(0, 4) + "******" + value.ToString().Substring(value.ToString().Length - 4, 4);
-            return value;
+            return value.ToString().Substring(0, 4) + "******" + value.ToString().Substring(value.ToString().Length - 4, 4);
         }  
         #endregion
         #region 与服务器交互
@@ -127,7 +126,6 @@ namespace RALTAVIO
                         webH.mUrl = GetAppadress.str + "PsnTransLinkTransferSubmit.do";
                         // The submit must carry the conversation the token was issued under.
                         ManagementData.Submit.request[0].conversationId = conversationId;
-                        jsonAnalysis.Serialize(ManagementData.Submit);
                         webH.DoHttpWebRequest(jsonAnalysis.Serialize(ManagementData.Submit));  
                     }
                     else//好像有错误

@@ -71,7 +71,6 @@ namespace RALTAVIO
                         // with this same conversation id.
                         webH.mUrl = RALTAVIO.Controller.GetAppadress.str + "PsnAccountQueryTransferDetail.do";
                         RALTAVIO.Controller.ManagementData.Queryjyxq.request[0].conversationId = rc.response[0].result;
-                        RALTAVIO.Controller.jsonAnalysis.Serialize(RALTAVIO.Controller.ManagementData.Queryjyxq);
                         webH.DoHttpWebRequest(RALTAVIO.Controller.jsonAnalysis.Serialize(RALTAVIO.Controller.ManagementData.Queryjyxq));
                     }
                     else

@@ -20,8 +20,7 @@ namespace RALTAVIO.Controller
             Byte[] targetByte;
             SHA1 sha1 = new SHA1Managed();
             targetByte = sha1.ComputeHash(SourceBytes);
-            String returnValue = Convert.ToBase64String(targetByte);
-            return returnValue;
+            return Convert.ToBase64String(targetByte);
         }
     }
 }

@@ -58,10 +58,8 @@ namespace RALTAVIO.Controller
         }
         public void DoHttpWebRequest(string strData)
         {
-           
-	        string url = mUrl;
             strSendData = strData;
-            request = (HttpWebRequest)HttpWebRequest.Create(url);
+            request = (HttpWebRequest)HttpWebRequest.Create(mUrl);
             request.Method = strMethod;
             // The body is JSON, but it is sent as text/plain; the "bfw-ctrl: json" header tells
             // the server which format it is.
@@ -214,8 +212,7 @@ namespace RALTAVIO.Controller
                     // same URL, always POSTing, and there is no limit on repeats.
                     if (ex.Message == "WebException")
                     {
-                        string url = mUrl;
-                        request = (HttpWebRequest)HttpWebRequest.Create(url);
+                        request = (HttpWebRequest)HttpWebRequest.Create(mUrl);
                         request.Method = strMethod;
                         request.ContentType = "text/plain";
                         request.Headers["bfw-ctrl"] = "json";

@@ -147,9 +147,7 @@ namespace RALTAVIO.Object.AllChinaBankAccount
                 }
                 if (currencyCode == "027")
                 {
-                    double dbookbanlace = double.Parse(bookBalance.ToString());
-                    string sbb = dbookbanlace.ToString("N").Replace(".00", "");
-                    return sbb;
+                    return double.Parse(bookBalance.ToString()).ToString("N").Replace(".00", "");
                 }
                 else
                 {
@@ -173,9 +171,7 @@ namespace RALTAVIO.Object.AllChinaBankAccount
                 }
                 if (currencyCode == "027")
                 {
-                    double dbookbanlace = double.Parse(availableBalance.ToString());
-                    string sbb = dbookbanlace.ToString("N").Replace(".00", "");
-                    return sbb;
+                    return double.Parse(availableBalance.ToString()).ToString("N").Replace(".00", "");
                 }
                 else
                 {
@@ -200,9 +196,7 @@ namespace RALTAVIO.Object.AllChinaBankAccount
                 }
                 if (currencyCode == "027")
                 {
-                    double dbookbanlace = double.Parse(monthBalance.ToString());
-                    string sbb = dbookbanlace.ToString("N").Replace(".00", "").Replace("-", "");
-                    return sbb;
+                    return double.Parse(monthBalance.ToString()).ToString("N").Replace(".00", "").Replace("-", "");
                 }
                 else
                 {
@@ -227,9 +221,7 @@ namespace RALTAVIO.Object.AllChinaBankAccount
                 }
                 if (currencyCode == "001")
                 {
-                    double dbookbanlace = double.Parse(interestRate.ToString());
-                    string sbb = dbookbanlace.ToString("0.00") + "%";
-                    return sbb;
+                    return double.Parse(interestRate.ToString()).ToString("0.00") + "%";
                 }
                 else
                 {

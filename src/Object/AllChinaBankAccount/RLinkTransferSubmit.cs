@@ -83,10 +83,9 @@ namespace RALTAVIO.Object.AllChinaBankAccount
                 String s = amount.ToString().Replace("-","");
                 if (currency == "027")
                 {
-                    double d = double.Parse(s.ToString());
                     // Replace matches ".00" anywhere in the formatted text, so a group separator
                     // other than "," could be hit as well.
-                    return d.ToString("N").Replace(".00", "");
+                    return double.Parse(s.ToString()).ToString("N").Replace(".00", "");
                 }
                 else
                 {
@@ -124,8 +123,7 @@ namespace RALTAVIO.Object.AllChinaBankAccount
                 {
                     if (currency == "027")
                     {
-                        double d = double.Parse(commissionCharge.ToString());
-                        return d.ToString("N").Replace(".00", "");
+                        return double.Parse(commissionCharge.ToString()).ToString("N").Replace(".00", "");
                     }
                     else
                     {
@@ -162,8 +160,7 @@ namespace RALTAVIO.Object.AllChinaBankAccount
                 {
                     if (currency == "027")
                     {
-                        double d = double.Parse(postage.ToString());
-                        return d.ToString("N").Replace(".00", "");
+                        return double.Parse(postage.ToString()).ToString("N").Replace(".00", "");
                     }
                     else
                     {

@@ -109,8 +109,7 @@ namespace RALTAVIO.Object.AllChinaBankAccount
                 }
                 if (currency == "027")
                 {
-                    double d = double.Parse(balance.ToString());
-                    return d.ToString("N").Replace(".00", "");
+                    return double.Parse(balance.ToString()).ToString("N").Replace(".00", "");
                 }
                 else
                 {
@@ -138,8 +137,7 @@ namespace RALTAVIO.Object.AllChinaBankAccount
                 }
                 if (currency == "027")
                 {
-                    double d = double.Parse(amount.ToString());
-                    return d.ToString("N").Replace(".00", "").Replace("-", "");
+                    return double.Parse(amount.ToString()).ToString("N").Replace(".00", "").Replace("-", "");
                 }
                 else
                 {

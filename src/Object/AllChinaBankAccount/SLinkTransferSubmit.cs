@@ -44,8 +44,7 @@ namespace RALTAVIO.Object.AllChinaBankAccount
                 { return ""; }
                 if (currency == "027")
                 {
-                    double sAmount = double.Parse(amount.ToString());
-                    return sAmount.ToString("N").Replace(".00", "");  
+                    return double.Parse(amount.ToString()).ToString("N").Replace(".00", "");
                 }
                 else
                 {
