@@ -119,11 +119,11 @@ namespace RALTAVIO
 
         private void HyperlinkButton_Click(object sender, RoutedEventArgs e)
         {
-            HyperlinkButton sd = (HyperlinkButton)sender;
+            HyperlinkButton clickedLink = (HyperlinkButton)sender;
 
             // The link's content is used as cdNumber, so the bound button content must be that
             // number.
-            string url = String.Format("/AccountBANCSDetailPage.xaml?cdNumber={0}&accountNumber={1}&nickName={2}", sd.Content, accountNumber, Uri.EscapeDataString(zhnick.Text));
+            string url = String.Format("/AccountBANCSDetailPage.xaml?cdNumber={0}&accountNumber={1}&nickName={2}", clickedLink.Content, accountNumber, Uri.EscapeDataString(zhnick.Text));
             loaded = true;
             NavigationService.Navigate(new Uri(url, UriKind.Relative));
         }

@@ -161,7 +161,7 @@ namespace RALTAVIO
                 XElement xe = XElement.Parse(str);//将返回的版本信息报文格式化成XElement格式
 
                 string version_info = "";
-                string download_url = "";
+                string server_version = "";
                 string mustupdate = "";
                 // Today is stamped before the reply is inspected, so an optional update is offered
                 // only once per day.
@@ -173,9 +173,8 @@ namespace RALTAVIO
                     version_info = xe.Element("app").Value;
                     if (xe.Element("app").Attribute("version") != null)
                     {
-                        // The "version" attribute is the server's current version; download_url is
-                        // named oddly but holds that number.
-                        download_url = xe.Element("app").Attribute("version").Value;
+                        // The "version" attribute is the server's current version.
+                        server_version = xe.Element("app").Attribute("version").Value;
                     }
                     if (xe.Element("app").Attribute("mustupdate") != null)
                     {
@@ -188,7 +187,7 @@ namespace RALTAVIO
                         {
                             // The versions are compared part by part, e.g. local "1.2.9" is
                             // older than server "1.2.10", so the prompt appears.
-                            if (new Version(version) < new Version(download_url))
+                            if (new Version(version) < new Version(server_version))
                             {
                                 // Display the message box.
                                 Guide.BeginShowMessageBox(
@@ -256,7 +255,7 @@ namespace RALTAVIO
         /// A failed version check is treated as fatal: the login button is disabled and the app
         /// quits.
         /// </summary>
-        private void OnErrorVersion(Exception str)
+        private void OnErrorVersion(Exception ex)
         {
             this.Dispatcher.BeginInvoke(() =>
             {
@@ -285,7 +284,7 @@ namespace RALTAVIO
         /// The captcha stream is shared by webH and webp. If decoding fails, the empty catch leaves
         /// the previous picture in place.
         /// </summary>
-        private void OnReceiveStream(Stream str)
+        private void OnReceiveStream(Stream stream)
         {
             this.Dispatcher.BeginInvoke(() =>
             {
@@ -293,7 +292,7 @@ namespace RALTAVIO
                 {
                     BitmapImage mBI;
                     mBI = new BitmapImage();
-                    mBI.SetSource(str);
+                    mBI.SetSource(stream);
                     pic.Source = mBI;
                 }
                 catch (Exception)
@@ -316,7 +315,7 @@ namespace RALTAVIO
         /// Returns true when every character is between '0' and '9'. An empty string also returns
         /// true because the loop never runs.
         /// </summary>
-        private bool panduan(string s)
+        private bool IsAllDigits(string s)
         {
             int i;
             for (i = 0; i < s.Length; i++)
@@ -367,9 +366,9 @@ namespace RALTAVIO
                             // Status "0" chains a second request that reuses the login reply's id.
                             // Its answer returns to this handler under the other method name.
                             webH.mUrl = GetAppadress.str + "PsnCommonQueryOprLoginInfo.do";
-                            RALTAVIO.Object.Login.IPsnCommonQueryOprLoginInfo cc = new RALTAVIO.Object.Login.IPsnCommonQueryOprLoginInfo();
-                            cc.request[0].id = loginRe.response[0].id;
-                            webH.DoHttpWebRequest(jsonAnalysis.Serialize(cc));
+                            RALTAVIO.Object.Login.IPsnCommonQueryOprLoginInfo iOprLogin = new RALTAVIO.Object.Login.IPsnCommonQueryOprLoginInfo();
+                            iOprLogin.request[0].id = loginRe.response[0].id;
+                            webH.DoHttpWebRequest(jsonAnalysis.Serialize(iOprLogin));
                             //客户登录正常，加载个人欢迎页面
                         }
                     }
@@ -389,7 +388,7 @@ namespace RALTAVIO
                     {
                         // A name made only of digits shows the notice, but navigation to the
                         // welcome page still happens.
-                        if (panduan(info.response[0].result.loginName))
+                        if (IsAllDigits(info.response[0].result.loginName))
                         {
                             MessageBox.Show("使用用户名首次登录时需重新修改，掌上银行WindowsPhone7版客户端暂不支持该操作，请登录mbs.example完成修改!");
                         }
@@ -417,13 +416,13 @@ namespace RALTAVIO
         }
 
         /// <summary>
-        /// The request fields are filled before validation. The password is URI-encoded for the
+        /// The request fields are filled before validation. The password is hashed for the
         /// request, while the length rule uses the raw trimmed text, which must be at least 6
         /// characters.
         /// </summary>
         private void btnSure_Click(object sender, EventArgs e)
         {
-            string password = EnCoder.UriEncoding(userpwd.Password);
+            string password = EnCoder.Sha1Base64(userpwd.Password);
             loginjs.request[0].@params.loginName = username.Text;
             loginjs.request[0].@params.password = password;
             loginjs.request[0].@params.validationChar = yanzhengma.Text.Trim();

@@ -152,11 +152,11 @@ namespace RALTAVIO
                         tokenID = rtoken.response[0].result;
                         imodiPA.request[0].conversationId = conversationID;
                         //oldPass转码
-                        string oldPassEncod = RALTAVIO.Controller.EnCoder.UriEncoding(OldPass.Password.Trim().ToString());
+                        string oldPassEncod = RALTAVIO.Controller.EnCoder.Sha1Base64(OldPass.Password.Trim().ToString());
                         //newPass转码
-                        string newPassEncod = RALTAVIO.Controller.EnCoder.UriEncoding(NewPass.Password.Trim().ToString());
+                        string newPassEncod = RALTAVIO.Controller.EnCoder.Sha1Base64(NewPass.Password.Trim().ToString());
                         //newPass2转码
-                        string newPass2Encod = RALTAVIO.Controller.EnCoder.UriEncoding(ReNewPass.Password.Trim().ToString());
+                        string newPass2Encod = RALTAVIO.Controller.EnCoder.Sha1Base64(ReNewPass.Password.Trim().ToString());
 
                         // The token goes into the parameters alongside the encoded passwords; the
                         // server receives all three password fields, including the confirmation.
@@ -186,11 +186,11 @@ namespace RALTAVIO
                     rmodiPA = RALTAVIO.Controller.jsonAnalysis.Deserialize<RALTAVIO.Object.ModifyUserInfo.RModifyPass>(str);
                     if (rmodiPA.response[0].error == null)
                     {
-                        RALTAVIO.Object.Login.IPsnCommonQueryOprLoginInfo jsad = new RALTAVIO.Object.Login.IPsnCommonQueryOprLoginInfo();
+                        RALTAVIO.Object.Login.IPsnCommonQueryOprLoginInfo iOprLogin = new RALTAVIO.Object.Login.IPsnCommonQueryOprLoginInfo();
                         // ID comes from the navigation query string and stays empty when the
                         // caller did not pass it.
-                        jsad.request[0].id = ID;
-                        webe.DoHttpWebRequest(RALTAVIO.Controller.jsonAnalysis.Serialize(jsad));
+                        iOprLogin.request[0].id = ID;
+                        webe.DoHttpWebRequest(RALTAVIO.Controller.jsonAnalysis.Serialize(iOprLogin));
                     }
                     else
                     {
@@ -210,21 +210,21 @@ namespace RALTAVIO
                 if (str.IndexOf("\"method\":\"PsnCommonQueryOprLoginInfo\"") >= 0)
                 {
 
-                    RALTAVIO.Object.Login.RIPsnCommonQueryOprLoginInfo rjasa = RALTAVIO.Controller.jsonAnalysis.Deserialize<RALTAVIO.Object.Login.RIPsnCommonQueryOprLoginInfo>(str);
+                    RALTAVIO.Object.Login.RIPsnCommonQueryOprLoginInfo ioprlogin = RALTAVIO.Controller.jsonAnalysis.Deserialize<RALTAVIO.Object.Login.RIPsnCommonQueryOprLoginInfo>(str);
 
                     SetLoadVisible(false);
-                    if (rjasa.response[0].error == null)
+                    if (ioprlogin.response[0].error == null)
                     {
                         // The customer name is free text, so it is escaped for the query.
-                        NavigationService.Navigate(new Uri("/WelcomePage.xaml?loginDate=" + rjasa.response[0].result.lastLogin + "&customerName=" + Uri.EscapeDataString(rjasa.response[0].result.customerName) + "&loginHint=" + loginHint + "&segmentId=" + rjasa.response[0].result.segmentId + "&loginError=" + rjasa.response[0].result.loginErrorDate + "&gender=" + rjasa.response[0].result.gender, UriKind.Relative));
+                        NavigationService.Navigate(new Uri("/WelcomePage.xaml?loginDate=" + ioprlogin.response[0].result.lastLogin + "&customerName=" + Uri.EscapeDataString(ioprlogin.response[0].result.customerName) + "&loginHint=" + loginHint + "&segmentId=" + ioprlogin.response[0].result.segmentId + "&loginError=" + ioprlogin.response[0].result.loginErrorDate + "&gender=" + ioprlogin.response[0].result.gender, UriKind.Relative));
                     }
                     else
                     {
-                        MessageBox.Show(rjasa.response[0].error.message);
+                        MessageBox.Show(ioprlogin.response[0].error.message);
                         // An error outside the listed codes logs out before returning to the main
                         // page, because the password has already been changed at this point and
                         // the session would otherwise remain open.
-                        if (RALTAVIO.Controller.ManagementData.errorcode.Contains(rjasa.response[0].error.code))
+                        if (RALTAVIO.Controller.ManagementData.errorcode.Contains(ioprlogin.response[0].error.code))
                         {
                             NavigationService.Navigate(new Uri("/MainPage.xaml", UriKind.Relative));
                         }

@@ -259,14 +259,14 @@ namespace RALTAVIO
                     {
                         // Throws if more than one row has serviceId "PB021"; if none does, no
                         // factor is requested and the loading cover is hidden.
-                        RALTAVIO.Object.LimitModify.Result dateid = modire.response[0].result.SingleOrDefault(t => t.serviceId == "PB021");
-                        if (dateid != null)
+                        RALTAVIO.Object.LimitModify.Result limitRow = modire.response[0].result.SingleOrDefault(t => t.serviceId == "PB021");
+                        if (limitRow != null)
                         {
-                            sMaxValue = dateid.maxAmount;
-                            drzd.Text = Double.Parse(dateid.maxAmount).ToString("N");
-                            drxe.Text = Double.Parse(dateid.amount).ToString("N");
+                            sMaxValue = limitRow.maxAmount;
+                            drzd.Text = Double.Parse(limitRow.maxAmount).ToString("N");
+                            drxe.Text = Double.Parse(limitRow.amount).ToString("N");
                             // Fills the input with the current limit so the user edits from it.
-                            SetLimit.Text = dateid.amount;
+                            SetLimit.Text = limitRow.amount;
 
                             // The factor combination is needed before confirming, so it is fetched
                             // only after the limit loads.

@@ -73,7 +73,7 @@ namespace RALTAVIO
             string bocplaceuserid = NewUserId.Text.Trim().ToString();
             // The customerId passed in the query is shown in this text block and also used as the
             // value the new login name must not equal.
-            string passportnumber = message.Text.ToString();
+            string customerId = message.Text.ToString();
             string oldpasswd = OldPass.Password.Trim().ToString();
             string newpasswd = NewPass.Password.Trim().ToString();
             string newpasswd2 = ReNewPass.Password.Trim().ToString();
@@ -109,7 +109,7 @@ namespace RALTAVIO
                 return;
             }
             // A new name equal to the current customer id is rejected.
-            if (bocplaceuserid == passportnumber)
+            if (bocplaceuserid == customerId)
             {
                 MessageBox.Show("用户名已存在，请重新输入！");
                 NewUserId.Focus();
@@ -150,8 +150,8 @@ namespace RALTAVIO
             }
 
             //代码检查新密码格式
-            int num = Check.checkSimplePasswd(newpasswd, identityNumber, mobile);
-            switch (num)
+            int result = Check.checkSimplePasswd(newpasswd, identityNumber, mobile);
+            switch (result)
             {
                 case 0:
                     break;
@@ -212,9 +212,9 @@ namespace RALTAVIO
             }
 
             //对原密码  新密码1 新密码2 进行编码
-            string oldPass = EnCoder.UriEncoding(oldpasswd);
-            string newPass = EnCoder.UriEncoding(newpasswd);
-            string newPass2 = EnCoder.UriEncoding(newpasswd2);
+            string oldPass = EnCoder.Sha1Base64(oldpasswd);
+            string newPass = EnCoder.Sha1Base64(newpasswd);
+            string newPass2 = EnCoder.Sha1Base64(newpasswd2);
 
             modijs.request[0].@params.loginName = NewUserId.Text.Trim().ToString();//新用户名
             modijs.request[0].@params.oldPass = oldPass;//原密码
@@ -397,8 +397,8 @@ namespace RALTAVIO
             // The base handler runs first. The back navigation itself is always cancelled: Cancel
             // stays here, OK signs out and opens the login page.
             base.OnBackKeyPress(e);
-            MessageBoxResult str = MessageBox.Show("用户名/密码强制修改没有完成，您即将退出手机银行，请确认！", "", MessageBoxButton.OKCancel);
-            if (str != MessageBoxResult.OK)
+            MessageBoxResult result = MessageBox.Show("用户名/密码强制修改没有完成，您即将退出手机银行，请确认！", "", MessageBoxButton.OKCancel);
+            if (result != MessageBoxResult.OK)
             {
                 e.Cancel = true;
             }

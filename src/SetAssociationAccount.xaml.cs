@@ -394,34 +394,34 @@ namespace RALTAVIO
 
         private void money_TextChanged(object sender, TextChangedEventArgs e)
         {
-            string limit = this.money.Text.Trim().ToString();
+            string amount = this.money.Text.Trim().ToString();
             // For currency 027, any decimal point is removed by dropping the last character. For
             // example, "12." becomes "12".
             if (RALTAVIO.Controller.ManagementData.Submit.request[0].@params.currency == "027")
             {
-                if (limit.IndexOf(".") >= 0)
+                if (amount.IndexOf(".") >= 0)
                 {
-                    this.money.Text =limit.Substring(0,limit.Length-1);
+                    this.money.Text =amount.Substring(0,amount.Length-1);
                     this.money.SelectionStart = this.money.Text.Length;
                     return;
                 }
             }
             else
             {
-                if (limit.IndexOf(".") >= 0)
+                if (amount.IndexOf(".") >= 0)
                 {
                     // For other currencies, a third decimal digit is removed. For example, "1.234"
                     // becomes "1.23".
-                    if (limit.Substring(limit.IndexOf(".") + 1).Length > 2)
+                    if (amount.Substring(amount.IndexOf(".") + 1).Length > 2)
                     {
-                        this.money.Text = limit.Substring(0, limit.Length - 1);
+                        this.money.Text = amount.Substring(0, amount.Length - 1);
                         this.money.SelectionStart = this.money.Text.Length;
                     }
                 }
             }
-            // This stores limit, read before any trimming. Setting Text above raises TextChanged
+            // This stores the text read before any trimming. Setting Text above raises TextChanged
             // again, and that second call stores the trimmed value.
-            RALTAVIO.Controller.ManagementData.Submit.request[0].@params.amount = limit;
+            RALTAVIO.Controller.ManagementData.Submit.request[0].@params.amount = amount;
         }
         #endregion
 

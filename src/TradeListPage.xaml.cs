@@ -126,7 +126,7 @@ namespace RALTAVIO
                             // Next_Click keep it up to date for later pages.
                             if (RALTAVIO.Controller.ManagementData.Queryjyxq.request[0].@params.currentIndex == 0)
                             {
-                                btnTtatus();
+                                btnStatus();
                             }
                             // The list keeps its scroll offset when the data changes, so it is
                             // moved back to the top for each new page.
@@ -166,7 +166,7 @@ namespace RALTAVIO
         /// <summary>
         /// 按钮的状态
         /// </summary>
-        public void btnTtatus()
+        public void btnStatus()
         {
             // Buttons[1] is Next and Buttons[0] is Back; with a single page (Number 0) Next is
             // disabled.

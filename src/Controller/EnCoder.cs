@@ -11,12 +11,12 @@ namespace RALTAVIO.Controller
     public class EnCoder
     {
         /// <summary>
-        /// Returns the Base64 text of the SHA-1 hash of input2's UTF-8 bytes. The 20-byte hash
+        /// Returns the Base64 text of the SHA-1 hash of input's UTF-8 bytes. The 20-byte hash
         /// always gives 28 characters.
         /// </summary>
-        public static string UriEncoding(string input2)
+        public static string Sha1Base64(string input)
         {
-            Byte[] SourceBytes = Encoding.UTF8.GetBytes(input2);
+            Byte[] SourceBytes = Encoding.UTF8.GetBytes(input);
             Byte[] targetByte;
             SHA1 sha1 = new SHA1Managed();
             targetByte = sha1.ComputeHash(SourceBytes);

@@ -25,9 +25,9 @@ namespace RALTAVIO.Controller
         public void SetUserAgent(string str) { this.strUserAgent = str; }
         public delegate void FireError(Exception ex);
         public event FireError OnError;
-        public delegate void FireReceive(string ex);
+        public delegate void FireReceive(string str);
         public event FireReceive OnReceive;
-        public delegate void FireReceiveStream(Stream ex);
+        public delegate void FireReceiveStream(Stream stream);
         public event FireReceiveStream OnReceiveStream;
         public delegate void ConnectionTimeout();
         public event ConnectionTimeout OnConnectionTimeout;
