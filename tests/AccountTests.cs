@@ -4,7 +4,7 @@ using Xunit;
 namespace RALTAVIO.Tests
 {
     /// <summary>
-    /// J6 accounts: the list, an account's rows, certificate deposits.
+    /// Accounts: the list, an account's rows, certificate deposits.
     /// </summary>
     public class AccountTests
     {

@@ -8,8 +8,7 @@ using Xunit;
 namespace RALTAVIO.Tests
 {
     /// <summary>
-    /// J12 session expiry, J13 connection failures, J14 app life, J15 server settings panel,
-    /// J16 local storage.
+    /// Session expiry, connection failures, app life, the server settings panel, local storage.
     /// </summary>
     public class AppLifeTests
     {

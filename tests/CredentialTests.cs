@@ -3,7 +3,7 @@ using Xunit;
 namespace RALTAVIO.Tests
 {
     /// <summary>
-    /// J10 forced password change, J11 forced login-name and password reset.
+    /// Forced password change, forced login-name and password reset.
     /// </summary>
     public class CredentialTests
     {

@@ -4,7 +4,7 @@ using Xunit;
 namespace RALTAVIO.Tests
 {
     /// <summary>
-    /// J9 transfer limit setting.
+    /// Transfer limit setting.
     /// </summary>
     public class LimitTests
     {

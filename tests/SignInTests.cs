@@ -4,7 +4,7 @@ using Xunit;
 namespace RALTAVIO.Tests
 {
     /// <summary>
-    /// J3 sign in, J4 welcome and home menus, J5 sign out.
+    /// Sign in, welcome and home menus, sign out.
     /// </summary>
     public class SignInTests
     {

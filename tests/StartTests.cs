@@ -7,7 +7,7 @@ using Xunit;
 namespace RALTAVIO.Tests
 {
     /// <summary>
-    /// J1 start and version check, J2 captcha.
+    /// Start and version check, captcha.
     /// </summary>
     public class StartTests
     {

@@ -4,7 +4,7 @@ using Xunit;
 namespace RALTAVIO.Tests
 {
     /// <summary>
-    /// J7 transaction query: dates, currency pickers, paged records.
+    /// Transaction query: dates, currency pickers, paged records.
     /// </summary>
     public class TradeQueryTests
     {

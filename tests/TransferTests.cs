@@ -5,7 +5,7 @@ using Xunit;
 namespace RALTAVIO.Tests
 {
     /// <summary>
-    /// J8 linked-account transfer.
+    /// Linked-account transfer.
     /// </summary>
     public class TransferTests
     {
