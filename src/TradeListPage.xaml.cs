@@ -114,10 +114,10 @@ namespace RALTAVIO
                             // Number is the zero-based index of the last page of 10 records: 25
                             // records gives 2, and 20 records gives 2 then 1, because an exact
                             // multiple has no partial page left over.
-                            Number = int.Parse(details.response[0].result.recordNumber) / 10;
+                            Number = int.Parse(details.response[0].result.recordNumber) / RALTAVIO.Controller.ManagementData.Queryjyxq.request[0].@params.pageSize;
                             if (Number >= 1)
                             {
-                                if (int.Parse(details.response[0].result.recordNumber) / 10 * 10 == int.Parse(details.response[0].result.recordNumber))
+                                if (int.Parse(details.response[0].result.recordNumber) / RALTAVIO.Controller.ManagementData.Queryjyxq.request[0].@params.pageSize * RALTAVIO.Controller.ManagementData.Queryjyxq.request[0].@params.pageSize == int.Parse(details.response[0].result.recordNumber))
                                 {
                                     Number--;
                                 }
@@ -183,8 +183,8 @@ namespace RALTAVIO
         private void Back_Click(object sender, EventArgs e)
         {
             CurrentNumber--;
-            // currentIndex is a record offset, so page n starts at n * 10.
-            RALTAVIO.Controller.ManagementData.Queryjyxq.request[0].@params.currentIndex = CurrentNumber * 10;
+            // currentIndex is a record offset, so page n starts at n * pageSize.
+            RALTAVIO.Controller.ManagementData.Queryjyxq.request[0].@params.currentIndex = CurrentNumber * RALTAVIO.Controller.ManagementData.Queryjyxq.request[0].@params.pageSize;
 
             if (CurrentNumber == 0)
             {
@@ -201,7 +201,7 @@ namespace RALTAVIO
         private void Next_Click(object sender, EventArgs e)
         {
             CurrentNumber++;
-            RALTAVIO.Controller.ManagementData.Queryjyxq.request[0].@params.currentIndex = CurrentNumber * 10;
+            RALTAVIO.Controller.ManagementData.Queryjyxq.request[0].@params.currentIndex = CurrentNumber * RALTAVIO.Controller.ManagementData.Queryjyxq.request[0].@params.pageSize;
             // Next is disabled on reaching the last page index worked out from recordNumber.
             if (CurrentNumber == Number)
             {
